@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
+using RaldaVia.SmartCard.CRT288;
 
 namespace RaldaVia.SmartCard
 {

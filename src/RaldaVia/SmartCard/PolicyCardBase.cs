@@ -1,7 +1,6 @@
 using System;
 using RaldaVia.SmartCard.Apdu;
 using RaldaVia.SmartCard.CardInfos;
-using RaldaVia.SmartCard.Loaders;
 using RaldaVia.SmartCard.Types;
 
 namespace RaldaVia.SmartCard

@@ -89,7 +89,7 @@ namespace RaldaVia.SmartCard.BER
                     // 7 set to say another octet follows.
                     for (int i = NewRaw.Length - 1; i > 0; i--)
                     {
-                        NewRaw[i] = (byte)BinaryOperations.GetBitRange(value, raw_bit_index, raw_bit_index + 7);
+                        NewRaw[i] = (byte)BinaryOperations.GetBitRange(value, raw_bit_index, raw_bit_index + 6);
                         raw_bit_index += 7;
                         if (i < NewRaw.Length - 1)
                             NewRaw[i] = BinaryOperations.SetBitState(NewRaw[i], 7, true);
