@@ -3,6 +3,12 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
+# The card reader stand-in: winscard.dll and the CRT-288 vendor library, as Mono loads them.
+mkdir -p stubs/smartcard/bin
+gcc -shared -fPIC -O2 -o stubs/smartcard/bin/libwinscard.so stubs/smartcard/smartcard.c
+cp stubs/smartcard/bin/libwinscard.so stubs/smartcard/bin/libCRT_288.so
+export LD_LIBRARY_PATH="$PWD/stubs/smartcard/bin${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
+
 dotnet build WinTerminal.sln -nologo -v quiet
 
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"

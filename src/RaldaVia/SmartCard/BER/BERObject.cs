@@ -66,6 +66,22 @@ namespace RaldaVia.SmartCard.BER
         public static BERObject Parse(CByte data, ref int index)
         {
             BERTag tag = BERTag.Parse(data, ref index);
+            int length = ParseLength(data, ref index);
+
+            if (length < 0 || index + length > data.Length)
+                throw new Exception("Неверные данные BER-TLV. Длина объекта превышает размер данных.");
+
+            BERObject result = new BERObject() { Tag = tag, Data = data.GetRange(index, length) };
+            index += length;
+            return result;
+        }
+
+        /// <summary>
+        /// Читает длину объекта (короткую или длинную форму) с позиции index и переводит index
+        /// за нее.
+        /// </summary>
+        public static int ParseLength(CByte data, ref int index)
+        {
             if (index >= data.Length)
                 throw new Exception("Неверные данные BER-TLV. Ошибка получения длины объекта.");
 
@@ -79,13 +95,7 @@ namespace RaldaVia.SmartCard.BER
                 for (int i = 0; i < count; i++)
                     length = (length << 8) | data[index++];
             }
-
-            if (length < 0 || index + length > data.Length)
-                throw new Exception("Неверные данные BER-TLV. Длина объекта превышает размер данных.");
-
-            BERObject result = new BERObject() { Tag = tag, Data = data.GetRange(index, length) };
-            index += length;
-            return result;
+            return length;
         }
     }
 }
