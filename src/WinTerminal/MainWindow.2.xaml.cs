@@ -16,10 +16,10 @@ using RaldaVia.SmartCard.CRT288;
 using WinTerminal.Controls;
 using WinTerminal.MsgServiceReference;
 using Pc.Shared.Barcode.Rs232;
-using WinTerminal.UI;
 using Pc.Shared.Barcode.Services;
 using System.Diagnostics;
 using CustomControls;
+using CardInformation = WinTerminal.SheduleWindow.CardInformation;
 
 namespace WinTerminal
 {

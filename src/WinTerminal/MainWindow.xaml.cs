@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.IO.Ports;
 using System.ServiceModel;
-using CashReg;
 
 
 namespace WinTerminal
@@ -18,5 +17,11 @@ namespace WinTerminal
         /// Reader for the policy barcode that starts each patient record lookup.
         /// </summary>
         private Pc.Shared.Barcode.Rs232.HoneywellBarcodeReader _hbr;
+
+        public delegate void BarCodeErrorDelegate();
+
+        public delegate void ClearDelegate();
+
+        public delegate void GetCodeDelegate(string s, bool isCode);
     }
 }

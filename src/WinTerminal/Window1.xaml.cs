@@ -41,7 +41,7 @@ namespace WinTerminal
                 // exception; otherwise they use the service's ErrorText.
                 Trace.WriteLine((e.Result == null) ? string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), e.Error.ToString()) : string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), e.Result.ErrorText));
                 ErrorWindow err = new ErrorWindow((e.Result == null) ? "Ошибка связи!" : e.Result.ErrorText);
-                err.Show();
+                err.ShowDialog();
             }
         }
 
