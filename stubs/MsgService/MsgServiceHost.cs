@@ -24,7 +24,6 @@ namespace MsgServiceStub
         private class Branch
         {
             public string Code, Name, Address;
-            public Clinic Clinic;
             public List<SpecialityData> Specialities;
         }
 
@@ -77,23 +76,23 @@ namespace MsgServiceStub
         {
             XElement root = XDocument.Load(dataFile).Root;
             DateTime first = StartOfWeek(DateTime.Today);
-            clinics = root.Elements("Lpu").Select(l => new Clinic { Code = (string)l.Attribute("Code"), Name = (string)l.Attribute("Name") }).ToList();
-            foreach (Clinic clinic in clinics)
+            clinics = root.Elements("Lpu").Select(l => new Clinic
             {
-                clinic.Branches = root.Elements("Lpu").First(l => (string)l.Attribute("Code") == clinic.Code).Elements("Branch").Select(b => new Branch
+                Code = (string)l.Attribute("Code"),
+                Name = (string)l.Attribute("Name"),
+                Branches = l.Elements("Branch").Select(b => new Branch
                 {
                     Code = (string)b.Attribute("Code"),
                     Name = (string)b.Attribute("Name"),
                     Address = (string)b.Attribute("Address"),
-                    Clinic = clinic,
                     Specialities = b.Elements("Speciality").Select(s => new SpecialityData
                     {
                         Id = Guid.NewGuid(),
                         Name = (string)s.Attribute("Name"),
                         Doctors = s.Elements("Doctor").Select(d => CreateDoctor(d, first)).ToList()
                     }).ToList()
-                }).ToList();
-            }
+                }).ToList()
+            }).ToList();
             patients = root.Elements("Patient").Select(p => new Patient
             {
                 Id = Guid.NewGuid(),
