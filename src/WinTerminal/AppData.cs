@@ -151,9 +151,15 @@ namespace WinTerminal
 
         private void InactiveTimer_Tick(object sender, EventArgs e)
         {
+            // Секунды считаются, только пока поверх главного окна открыто другое окно.
+            if (!Application.Current.Windows.Cast<Window>().Any(x => x != Application.Current.MainWindow && x.IsVisible))
+            {
+                inactiveSeconds = 0;
+                return;
+            }
+
             inactiveSeconds++;
-            if (InactiveWindowTimeout > 0 && inactiveSeconds >= InactiveWindowTimeout &&
-                Application.Current.Windows.Cast<Window>().Any(x => x != Application.Current.MainWindow && x.IsVisible))
+            if (InactiveWindowTimeout > 0 && inactiveSeconds >= InactiveWindowTimeout)
             {
                 CloseForm();
             }

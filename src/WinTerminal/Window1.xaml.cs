@@ -91,6 +91,7 @@ namespace WinTerminal
             {
                 AppData.Current.SelectedLpu = wnd.SelectedLpu;
                 AppData.Current.SelectedBranch = wnd.SelectedBranch;
+                this.head.LpuName.Text = AppData.Current.SelectedBranch.LpuName;
                 this.head.Branch.Text = AppData.Current.SelectedBranch.BranchName;
                 this.head.LpuAdress.Text = AppData.Current.SelectedBranch.BranchAddress;
                 MsgClient client = new MsgClient();

@@ -8,7 +8,7 @@ namespace WinTerminal.Specialitys
 	public partial class Header : UserControl
 	{
 		/// <summary>
-		/// Window1 sets Branch and LpuAdress directly after a clinic change.
+		/// Window1 sets LpuName, Branch and LpuAdress directly after a clinic change.
 		/// </summary>
 		public Header()
 		{
