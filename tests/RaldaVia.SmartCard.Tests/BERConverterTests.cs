@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using RaldaVia.SmartCard;
 using RaldaVia.SmartCard.BER;
@@ -28,6 +29,8 @@ namespace RaldaVia.SmartCard.Tests
             CardInfo read = BERConverter.DecodeBER<CardInfo>(data);
 
             Assert.Equal(0x62, data[0]);
+            // Две кодировки одного владельца равны по содержимому и в наборе дают один элемент.
+            Assert.Single(new HashSet<CByte> { data, BERConverter.EncodeBER(info) });
             Assert.Equal(info.PolicyNumber, read.PolicyNumber);
             Assert.Equal(info.Identity_1, read.Identity_1);
             Assert.Equal(info.Identity_2, read.Identity_2);
@@ -94,6 +97,19 @@ namespace RaldaVia.SmartCard.Tests
             Assert.Equal(BERTagType.Application, read.Type);
             Assert.True(read.IsConstructed);
             Assert.Equal(3, index);
+
+            // 16384 - 15 бит, по 7 бит в октете: три октета после первого.
+            tag.Identifier = 16384;
+            Assert.Equal("7F818000", tag.RawValue.ToHexString());
+            index = 0;
+            Assert.Equal(16384, BERTag.Parse(tag.RawValue, ref index).Identifier);
+        }
+
+        [Fact]
+        public void NumbersAndByteArraysTurnIntoTheirBytes()
+        {
+            Assert.Equal(new byte[] { 0x01, 0x02 }, ArrayExtensions.ToArray(new byte[] { 0x01, 0x02 }));
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFE }, ArrayExtensions.ToArray(-2));
         }
 
         [Fact]

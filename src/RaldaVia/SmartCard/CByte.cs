@@ -335,13 +335,14 @@ namespace RaldaVia.SmartCard
 
         public override bool Equals(object obj)
         {
+            // By content, as the == operator compares.
             if (obj is byte[])
             {
-                return this.GetHashCode() == ((byte[])obj).GetHashCode();
+                return this == (byte[])obj;
             }
             else if (obj is CByte)
             {
-                return this.GetHashCode() == ((CByte)obj).GetHashCode();
+                return this == (CByte)obj;
             }
 
             return false;
@@ -358,7 +359,7 @@ namespace RaldaVia.SmartCard
 
         public override int GetHashCode()
         {
-            return this.inner.GetHashCode();
+            return this.ToHexString().GetHashCode();
         }
 
         public override string ToString()
@@ -450,7 +451,16 @@ namespace RaldaVia.SmartCard
                 return new byte[] { (byte)instance };
             }
 
-            int valueBitLength = BinaryOperations.GetBitLength((UInt64)Convert.ToUInt64(instance));
+            // A byte array is already its bytes.
+            if (instance.GetType() == typeof(byte[]))
+            {
+                return (byte[])instance;
+            }
+
+            // A negative value gives its two's complement in 64 bits.
+            UInt64 value = instance is ulong ? (UInt64)instance : unchecked((UInt64)Convert.ToInt64(instance));
+
+            int valueBitLength = BinaryOperations.GetBitLength(value);
 
             valueBitLength += valueBitLength > 8 ? ((16 - (valueBitLength % 16)) > 0 ? valueBitLength % 16 : 16) : (0); 
 
@@ -463,7 +473,7 @@ namespace RaldaVia.SmartCard
             for (int i = tempLength.Length - 1; i >= 0; i--)
             {
                 // перебираем побитно, сдвигаем на 8 бит
-                tempLength[i] = (byte)BinaryOperations.GetBitRange((UInt64)Convert.ToUInt64(instance), posBit, posBit + 8);
+                tempLength[i] = (byte)BinaryOperations.GetBitRange(value, posBit, posBit + 8);
 
                 // сдвигаем на 8 бит
                 posBit += 8;

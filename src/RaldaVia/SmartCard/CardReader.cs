@@ -132,13 +132,13 @@ namespace RaldaVia.SmartCard
             }
         }
 
-        public void Reconnect(SCARDDISPOSITION disposition)
+        public bool Reconnect(SCARDDISPOSITION disposition)
         {
-            // Reconnects with the last share mode and the previously negotiated protocol; the
-            // result of Connect is discarded.
+            // Reconnects with the last share mode and the previously negotiated protocol, and
+            // returns the result of Connect.
             this.Disconnect(disposition);
 
-            this.Connect(shareMode, this.protocol);
+            return this.Connect(shareMode, this.protocol);
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace RaldaVia.SmartCard
 
             if (command.Byte_2 > 0)
             {
-                rqbt[bbq++] = command.Byte_2;
+                rqbt[bbq++] = (byte)Lc;
 
                 Array.Copy(command.Data, 0, rqbt, bbq, Lc);
 

@@ -78,10 +78,11 @@ namespace RaldaVia.SmartCard.BER
                 // 31 in bits 0-4 marks the long form, so only numbers 0-30 fit a single octet.
                 if (value > 30)
                 {
-                    int BitLen = BinaryOperations.GetBitLength(value);
-                    if (value >> (BitLen - 1) > 0)
-                        BitLen += 8;
-                    CByte NewRaw = new byte[1 + (BitLen / 8)];
+                    // Seven bits of the number go in each later octet.
+                    int BitLen = 7;
+                    while (((long)value >> BitLen) > 0)
+                        BitLen += 7;
+                    CByte NewRaw = new byte[1 + (BitLen / 7)];
 
                     int raw_bit_index = 0;
 
@@ -127,16 +128,16 @@ namespace RaldaVia.SmartCard.BER
 
                     case 3: result = (UInt64)((RawValue[0] << 16) | (RawValue[1] << 8) | RawValue[2]); break;
 
-                    case 4: result = (UInt64)((RawValue[0] << 24) | (RawValue[1] << 16) | (RawValue[2] << 8) |
+                    case 4: result = (UInt32)((RawValue[0] << 24) | (RawValue[1] << 16) | (RawValue[2] << 8) |
                                                         RawValue[3]); break;
 
-                    case 5: result = (UInt64)(RawValue[0] | (RawValue[1] << 24) | (RawValue[2] << 16) | (RawValue[3] << 8) | RawValue[4]); break;
+                    case 5: result = ((UInt64)RawValue[0] << 32) | (UInt32)((RawValue[1] << 24) | (RawValue[2] << 16) | (RawValue[3] << 8) | RawValue[4]); break;
 
-                    case 6: result = (UInt64)(((RawValue[0] << 8) | RawValue[1]) | (RawValue[2] << 24) | (RawValue[3] << 16) | (RawValue[4] << 8) | RawValue[5]); break;
+                    case 6: result = ((UInt64)((RawValue[0] << 8) | RawValue[1]) << 32) | (UInt32)((RawValue[2] << 24) | (RawValue[3] << 16) | (RawValue[4] << 8) | RawValue[5]); break;
 
-                    case 7: result = (UInt64)(((RawValue[0] << 16) | (RawValue[1] << 8) | RawValue[2]) | (RawValue[3] << 24) | (RawValue[4] << 16) | (RawValue[5] << 8) | RawValue[6]); break;
+                    case 7: result = ((UInt64)((RawValue[0] << 16) | (RawValue[1] << 8) | RawValue[2]) << 32) | (UInt32)((RawValue[3] << 24) | (RawValue[4] << 16) | (RawValue[5] << 8) | RawValue[6]); break;
 
-                    case 8: result = (UInt64)(((RawValue[0] << 24) | (RawValue[1] << 16) | (RawValue[2] << 8) | RawValue[3]) | (RawValue[4] << 24) | (RawValue[5] << 16) | (RawValue[6] << 8) | RawValue[7]); break;
+                    case 8: result = ((UInt64)((RawValue[0] << 24) | (RawValue[1] << 16) | (RawValue[2] << 8) | RawValue[3]) << 32) | (UInt32)((RawValue[4] << 24) | (RawValue[5] << 16) | (RawValue[6] << 8) | RawValue[7]); break;
 
                     default: throw new Exception("Не установлены сырые данные BER заголовка");
                 }
