@@ -42,7 +42,7 @@ namespace WinTerminal
             var client = new MsgClient();
             client.GetSpecialitiesByCompleted += (o, args) =>
             {
-                if (args.Result.Success)
+                if (args.Error == null && args.Result.Success)
                 {
                     scrool.Visibility = args.Result.Success
                                             ? Visibility.Visible
@@ -54,12 +54,12 @@ namespace WinTerminal
                     Speclist.ItemsSource = args.Result.Specialitys;
                 } else
                 {
-                    // When there is no Result, the logged text falls back to args.Error.
-                    var answ = args.Result == null
+                    // A failed call has no Result to read, so the logged text comes from args.Error.
+                    var answ = args.Error != null
                         ? string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), args.Error.ToString())
                         : string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), args.Result.ErrorText);
                     Trace.WriteLine(answ);
-                    var answer = new ErrorWindow(args.Result == null ? "Ошибка связи!" : args.Result.ErrorText, null);
+                    var answer = new ErrorWindow(args.Error != null ? "Ошибка связи!" : args.Result.ErrorText, null);
                     answer.ShowDialog();
                 }
             };

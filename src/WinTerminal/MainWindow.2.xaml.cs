@@ -232,7 +232,8 @@ namespace WinTerminal
         {
             try
             {
-                // The loader is hidden only by client_LoginCompleted.
+                // The loader is hidden by client_LoginCompleted, or below when the request can't
+                // be sent.
                 loader.Visibility = Visibility.Visible;
                 // Each login creates a fresh client and subscribes once, so the completion handler
                 // runs once per request.
@@ -245,6 +246,9 @@ namespace WinTerminal
             catch (Exception E)
             {
                 Trace.WriteLine(string.Format("{0}: Ошибка несоответствия версии ИИС либо отсутствует параметр кода ЛПУ. Исключение {1}", DateTime.Now.ToString(), E.ToString()));
+                loader.Visibility = Visibility.Hidden;
+                ErrorWindow err = new ErrorWindow(E.Message);
+                err.ShowDialog();
             }
         }
 
@@ -539,7 +543,7 @@ namespace WinTerminal
             using (StreamWriter w = new StreamWriter(_logFileName, true))
             {
                 // writting the stack trace exception                                
-                w.WriteLine("Exception stack trace: {0}", e.ToString());
+                w.WriteLine("Exception stack trace: {0}", (ex == null ? "<NULL>" : ex.StackTrace));
                 w.WriteLine("Exception object: {0}", (e.ExceptionObject == null ? "<NULL>" : e.ExceptionObject.ToString()));
                 w.WriteLine("IsTerminating: {0}", e.IsTerminating);
                 w.Flush();

@@ -136,7 +136,7 @@ namespace WinTerminal
         {
             // This value is provisional. The completed handler overwrites it with the server's
             // DateBegin, and the setter re-evaluates the paging buttons both times.
-            DateTime dateTime = CurrentDisplayDate = DateTime.UtcNow;
+            DateTime dateTime = CurrentDisplayDate = DateTime.Now;
             MsgClient client = new MsgClient();
             client.GetSheduleByCompleted +=
                 new EventHandler<GetSheduleByCompletedEventArgs>(client_GetSheduleByCompleted);
@@ -168,7 +168,7 @@ namespace WinTerminal
 
         void client_GetSheduleByCompleted(object sender, GetSheduleByCompletedEventArgs e)
         {
-            if (e.Result != null && e.Result.Success)
+            if (e.Error == null && e.Result != null && e.Result.Success)
             {
                 // Все нормально
                 // Отобразить неделю начиная с понедельника
@@ -190,12 +190,12 @@ namespace WinTerminal
             }
             else
             {
-                // When Result is null the error text comes from e.Error.
-                Trace.WriteLine(e.Result == null ?
+                // A failed call has no Result to read, so the error text comes from e.Error.
+                Trace.WriteLine(e.Error != null ?
                     string.Format("{0}: Ошибка получения расписания. Исключение {1}", DateTime.Now.ToString(), e.Error.ToString()) :
                     string.Format("{0}: Ошибка получения расписания. Исключение {1}", DateTime.Now.ToString(), e.Result.ErrorText));
 
-                ErrorWindow ew = new ErrorWindow(e.Result == null ? "Ошибка связи!" : e.Result.ErrorText);
+                ErrorWindow ew = new ErrorWindow(e.Error != null ? "Ошибка связи!" : e.Result.ErrorText);
                 ew.ShowDialog();
             }
         }
@@ -580,7 +580,7 @@ namespace WinTerminal
 
         private void client_CheckRecordAvailabilityCompleted(object sender, CheckRecordAvailabilityCompletedEventArgs e)
         {
-            if (e.Result.Success)
+            if (e.Error == null && e.Result.Success)
             {
                 if (!e.Result.Available)
                 {
@@ -714,6 +714,9 @@ namespace WinTerminal
                                     {
                                         System.Diagnostics.Trace.WriteLine(string.Format("{0}: Ошибка несоответствия версии ИИС либо отсутствует параметр кода ЛПУ. Исключение {1}", DateTime.Now.ToString(), ex.ToString()));
                                         // Ошибка несоответствия версии ИИС либо отсутствует параметр кода ЛПУ
+                                        this.loader.Visibility = System.Windows.Visibility.Hidden;
+                                        var ew = new ErrorWindow("Нет связи с сервером");
+                                        ew.ShowDialog();
                                     }
                                 }
                                 else

@@ -37,10 +37,10 @@ namespace WinTerminal
             }
             else
             {
-                // A null Result means the call itself failed, so the log and message use the
-                // exception; otherwise they use the service's ErrorText.
-                Trace.WriteLine((e.Result == null) ? string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), e.Error.ToString()) : string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), e.Result.ErrorText));
-                ErrorWindow err = new ErrorWindow((e.Result == null) ? "Ошибка связи!" : e.Result.ErrorText);
+                // When the call itself failed, the log and message use the exception; otherwise
+                // they use the service's ErrorText.
+                Trace.WriteLine((e.Error != null) ? string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), e.Error.ToString()) : string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), e.Result.ErrorText));
+                ErrorWindow err = new ErrorWindow((e.Error != null) ? "Ошибка связи!" : e.Result.ErrorText);
                 err.ShowDialog();
             }
         }

@@ -22,7 +22,7 @@ namespace WinTerminal
 		{
 			// The list is cleared before checking the result, so a failed call leaves it empty.
 			AppData.Current.Specialitys.Clear();
-			if (e.Result.Success)
+			if (e.Error == null && e.Result.Success)
 		    {
 		        foreach (Speciality speciality in e.Result.Specialitys)
 		            AppData.Current.Specialitys.Add(speciality);
