@@ -151,78 +151,78 @@ namespace RaldaVia.SmartCard
             if (command == null)
                 throw new ArgumentNullException("command");
 
-            // Byte_2 serves as Lc and Int16_0 as Le; both must fit in one byte.
-            if (command.Byte_2 > 0 && command.Data == null)
+            // Lc and Le must both fit in one byte.
+            if (command.Lc > 0 && command.Data == null)
                 throw new ArgumentException("Lc > 0, but Data == null");
 
             if (command.Data != null && command.Data.Length > 255)
                 throw new ArgumentException("command.Data");
 
-            if (command.Int16_0 > 255)
+            if (command.Le > 255)
                 throw new ArgumentException("command.Le");
 
-            UInt32 Lc = (UInt32)(command.Data == null ? 0 : command.Data.Length);
-            // Lc is the smaller of Byte_2 and the data length, so only that many data bytes are
-            // sent.
-            Lc = command.Byte_2 < Lc ? command.Byte_2 : Lc;
+            UInt32 dataLength = (UInt32)(command.Data == null ? 0 : command.Data.Length);
+            // The Lc sent is the smaller of the command's Lc and the data length, so only that many
+            // data bytes are sent.
+            dataLength = command.Lc < dataLength ? command.Lc : dataLength;
 
             // 4 header bytes, one Lc byte, Lc data bytes and one Le byte.
-            byte[] rqbt = new byte[6 + Lc];
-            rqbt[0] = command.CLA;
-            rqbt[1] = command.INS;
-            rqbt[2] = command.Byte_0;
-            rqbt[3] = command.Byte_1;
+            byte[] request = new byte[6 + dataLength];
+            request[0] = command.CLA;
+            request[1] = command.INS;
+            request[2] = command.P1;
+            request[3] = command.P2;
 
-            uint bbq = 4;
+            uint requestLength = 4;
 
-            if (command.Byte_2 > 0)
+            if (command.Lc > 0)
             {
-                rqbt[bbq++] = (byte)Lc;
+                request[requestLength++] = (byte)dataLength;
 
-                Array.Copy(command.Data, 0, rqbt, bbq, Lc);
+                Array.Copy(command.Data, 0, request, requestLength, dataLength);
 
-                bbq += Lc;
+                requestLength += dataLength;
             }
             // An Le of -1 means no Le byte is sent.
-            if (command.Int16_0 > -1)
-                rqbt[bbq++] = (byte)command.Int16_0;
+            if (command.Le > -1)
+                request[requestLength++] = (byte)command.Le;
 
             // Room for the reply data plus SW1 and SW2: Le 0 allows 256 bytes (258 in all), Le 16
             // gives 18, and Le -1 only the 2 status bytes.
-            var buff2size = 2 + (command.Int16_0 != 0 ? (command.Int16_0 != -1 ? command.Int16_0 : 0) : 256);
+            var responseSize = 2 + (command.Le != 0 ? (command.Le != -1 ? command.Le : 0) : 256);
 
-            var rsp = new byte[buff2size];
-            UInt32 rsplen = (uint)(rsp.Length);
+            var response = new byte[responseSize];
+            UInt32 responseLength = (uint)(response.Length);
 
             // The CRT-288 path has no result check here; only the length check below applies.
             if (Crt != null)
-                Crt.SendAPDU(bbq, rqbt, ref rsplen, rsp);
+                Crt.SendAPDU(requestLength, request, ref responseLength, response);
             else
             {
                 var protocolPCI = new SCardAPI.Class2(protocol);
                 var extraPCI = new SCardAPI.Class2();
-                uint transmitResult = SCardAPI.SCardTransmit(cardHandle, protocolPCI, rqbt, bbq, extraPCI, rsp, ref rsplen);
+                uint transmitResult = SCardAPI.SCardTransmit(cardHandle, protocolPCI, request, requestLength, extraPCI, response, ref responseLength);
                 CheckResult(transmitResult, true);
             }
 
-            if (rsplen < 2 || rsplen > rsp.Length)
-                throw new Exception(string.Format("Неверная длина ответа карты: {0}", rsplen));
+            if (responseLength < 2 || responseLength > response.Length)
+                throw new Exception(string.Format("Неверная длина ответа карты: {0}", responseLength));
 
-            byte[] extra;
+            byte[] data;
 
             // Everything before the last two bytes is reply data; those two are SW1 and SW2.
-            if (rsplen > 2)
+            if (responseLength > 2)
             {
-                extra = new byte[rsplen - 2];
-                Array.Copy(rsp, 0, extra, 0, extra.Length);
+                data = new byte[responseLength - 2];
+                Array.Copy(response, 0, data, 0, data.Length);
             }
             else
-                extra = new byte[0];
+                data = new byte[0];
 
-            var answ_SW1 = rsp[rsplen - 2];
-            var answ_SW2 = rsp[rsplen - 1];
+            var sw1 = response[responseLength - 2];
+            var sw2 = response[responseLength - 1];
 
-            return new ApduAnswer(answ_SW1, answ_SW2, extra);
+            return new ApduAnswer(sw1, sw2, data);
         }
 
         /// <summary>
@@ -232,17 +232,17 @@ namespace RaldaVia.SmartCard
         {
             output = null;
             // Output is limited to 1024 bytes, and stays null when the reader returns nothing.
-            byte[] bbuf = new byte[1024];
+            byte[] buffer = new byte[1024];
 
             UInt32 inlen = (uint)(input != null ? input.Length : 0);
             UInt32 outlen = 0;
 
             CheckResult(SCardAPI.SCardControl(cardHandle, (uint)nControlCode,
-                                              input, inlen, bbuf, (uint)bbuf.Length, out outlen), true);
+                                              input, inlen, buffer, (uint)buffer.Length, out outlen), true);
             if (outlen > 0)
             {
                 output = new byte[outlen];
-                Buffer.BlockCopy(bbuf, 0, output, 0, (int)outlen);
+                Buffer.BlockCopy(buffer, 0, output, 0, (int)outlen);
             }
         }
 
@@ -253,15 +253,15 @@ namespace RaldaVia.SmartCard
         /// </summary>
         /// <param name="CLA">команда класса</param>
         /// <param name="INS">команда инструкции</param>
-        /// <param name="byte_0">параметр P1</param>
-        /// <param name="byte_1">параметр P2</param>
-        /// <param name="byte_2">объём команды</param>
-        /// <param name="short_0">объём ответа</param>
+        /// <param name="P1">параметр P1</param>
+        /// <param name="P2">параметр P2</param>
+        /// <param name="Lc">объём команды</param>
+        /// <param name="Le">объём ответа</param>
         /// <param name="Data">Данные команды</param>
         /// <returns>Ответ устройства</returns>
-        public IAPDUAnswer RunCommand(byte CLA, byte INS, byte byte_0, byte byte_1, byte byte_2, short short_0, byte[] Data)
+        public IAPDUAnswer RunCommand(byte CLA, byte INS, byte P1, byte P2, byte Lc, short Le, byte[] Data)
         {
-            return this.Transmit(new ApduCommand(CLA, INS, byte_0, byte_1, byte_2, short_0, Data));
+            return this.Transmit(new ApduCommand(CLA, INS, P1, P2, Lc, Le, Data));
         }
 
         public void BeginTransaction()

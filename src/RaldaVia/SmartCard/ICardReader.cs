@@ -12,7 +12,7 @@ namespace RaldaVia.SmartCard
         bool Connect(SCARDSHAREMODE shareMode, SCARDPROTOCOL protocol);
         void Disconnect(SCARDDISPOSITION disposition);
         uint GetState(bool waitUntilChange);
-        IAPDUAnswer RunCommand(byte CLA, byte INS, byte byte_0, byte byte_1, byte byte_2, short short_0, byte[] Data);
+        IAPDUAnswer RunCommand(byte CLA, byte INS, byte P1, byte P2, byte Lc, short Le, byte[] Data);
         void Control(int nControlCode, byte[] input, out byte[] output);
     }
 

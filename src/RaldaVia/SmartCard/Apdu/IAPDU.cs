@@ -11,16 +11,16 @@ namespace RaldaVia.SmartCard.Apdu
     }
 
     /// <summary>
-    /// Команда карте: CLA INS P1 (Byte_0) P2 (Byte_1) Lc (Byte_2), Le (Int16_0) и данные.
+    /// Команда карте: CLA INS P1 P2 Lc, Le и данные.
     /// </summary>
     public interface IAPDUCommand
     {
         byte CLA { get; }
         byte INS { get; }
-        byte Byte_0 { get; }
-        byte Byte_1 { get; }
-        byte Byte_2 { get; }
-        short Int16_0 { get; }
+        byte P1 { get; }
+        byte P2 { get; }
+        byte Lc { get; }
+        short Le { get; }
         byte[] Data { get; }
     }
 
