@@ -13,7 +13,7 @@ namespace RaldaVia.SmartCard
         /// <summary>
         /// Информация по работе с картой если используется устройство Crt-288
         /// </summary>
-        RaldaVia.SmartCard.CRT288.CRT288Info Crt;
+        CRT288Info Crt;
 
         /// <summary>
         /// Имя устройства читалки. Например: OMNIKEY CardMan 5x21-CL 0
@@ -98,11 +98,11 @@ namespace RaldaVia.SmartCard
             uint activeProtocol = 0;
 
             if (!CheckResult(SCardAPI.SCardConnect(this.context, this.readerName,
-                                     (uint)((int)shareMode), (uint)((int)protocol), out handle, out activeProtocol), false))
+                                     (uint)shareMode, (uint)protocol, out handle, out activeProtocol), false))
                 return false;
 
             this.cardHandle = new CardSafeHandle(Crt, handle, true);
-            this.protocol = ((SCARDPROTOCOL)((int)activeProtocol));
+            this.protocol = (SCARDPROTOCOL)activeProtocol;
             uint attrLength = 0;
             // The first call, with no buffer, only reports the attribute length; the second fills
             // a buffer of that size.
@@ -199,8 +199,8 @@ namespace RaldaVia.SmartCard
                 Crt.SendAPDU(requestLength, request, ref responseLength, response);
             else
             {
-                var protocolPCI = new SCardAPI.Class2(protocol);
-                var extraPCI = new SCardAPI.Class2();
+                var protocolPCI = new SCardAPI.SCARD_IO_REQUEST(protocol);
+                var extraPCI = new SCardAPI.SCARD_IO_REQUEST();
                 uint transmitResult = SCardAPI.SCardTransmit(cardHandle, protocolPCI, request, requestLength, extraPCI, response, ref responseLength);
                 CheckResult(transmitResult, true);
             }
@@ -271,16 +271,14 @@ namespace RaldaVia.SmartCard
 
         public void EndTransaction(SCARDDISPOSITION disposition)
         {
-            this.CheckResult(SCardAPI.SCardEndTransaction(this.cardHandle, (uint)((int)disposition)), true);
+            this.CheckResult(SCardAPI.SCardEndTransaction(this.cardHandle, (uint)disposition), true);
         }
 
         public uint GetState(bool waitUntilChange)
         {
             if (this.Crt != null)
             {
-                var crtstatenow = Crt.CheckStatus();
-
-                return (uint)(int)crtstatenow;
+                return (uint)Crt.CheckStatus();
             }
 
             // Clearing the current state makes the call return at once with the present state;
@@ -293,7 +291,7 @@ namespace RaldaVia.SmartCard
                 return this.readerState.dwEventState;
             }
             // On failure the details are in LastErrorCode and LastErrorMessage.
-            return 8u;
+            return (uint)SCARDREADERSTATE.STATE_UNAVAILABLE;
         }
 
 

@@ -35,7 +35,7 @@ namespace RaldaVia.SmartCard
             }
         }
 
-        protected Object obj = new Object();
+        protected Object syncRoot = new Object();
 
         public PolicyCardBase(ICardReader card)
         {
@@ -45,7 +45,7 @@ namespace RaldaVia.SmartCard
         public virtual Boolean Connect()
         {
             // Only Connect takes this lock. The other members call the reader without it.
-            lock (obj)
+            lock (syncRoot)
             {
                 if (baseCard == null)
                 {
@@ -103,11 +103,11 @@ namespace RaldaVia.SmartCard
             UInt32 state = baseCard.GetState(false);
 
             // The present bit is checked first, so a state carrying both bits reads as Present.
-            if ((state & 0x20u) == 0x20u)
+            if ((state & (uint)SCARDREADERSTATE.STATE_PRESENT) != 0)
             {
                 return PolicyDeviceState.Present;
             }
-            else if ((state & 0x10u) == 0x10u)
+            else if ((state & (uint)SCARDREADERSTATE.STATE_EMPTY) != 0)
             {
                 return PolicyDeviceState.Empty;
             }
@@ -135,7 +135,7 @@ namespace RaldaVia.SmartCard
 
             CheckAnswer(ans, 0x90, 0x00, true);
 
-            return (CByte)ans.Data;
+            return ans.Data;
         }
 
         public CByte GetChallenge(Byte length)
@@ -146,7 +146,7 @@ namespace RaldaVia.SmartCard
 
             CheckAnswer(ans, 0x90, 0x00, true);
 
-            return (CByte)ans.Data;
+            return ans.Data;
         }
 
         /// <summary>

@@ -62,17 +62,17 @@ namespace RaldaVia.SmartCard
         /// SCARD_IO_REQUEST
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
-        public class Class2
+        public class SCARD_IO_REQUEST
         {
             public uint dwProtocol;
             public uint cbPciLength;
 
-            public Class2()
+            public SCARD_IO_REQUEST()
             {
-                this.cbPciLength = (uint)Marshal.SizeOf(typeof(Class2));
+                this.cbPciLength = (uint)Marshal.SizeOf(typeof(SCARD_IO_REQUEST));
             }
 
-            public Class2(SCARDPROTOCOL protocol) : this()
+            public SCARD_IO_REQUEST(SCARDPROTOCOL protocol) : this()
             {
                 this.dwProtocol = (uint)protocol;
             }
@@ -97,7 +97,7 @@ namespace RaldaVia.SmartCard
         public static extern uint SCardGetAttrib(CardSafeHandle hCard, uint dwAttrId, [Out] byte[] pbAttr, ref uint pcbAttrLen);
 
         [DllImport("winscard.dll")]
-        public static extern uint SCardTransmit(CardSafeHandle hCard, Class2 pioSendPci, byte[] pbSendBuffer, uint cbSendLength, [In, Out] Class2 pioRecvPci, [Out] byte[] pbRecvBuffer, ref uint pcbRecvLength);
+        public static extern uint SCardTransmit(CardSafeHandle hCard, SCARD_IO_REQUEST pioSendPci, byte[] pbSendBuffer, uint cbSendLength, [In, Out] SCARD_IO_REQUEST pioRecvPci, [Out] byte[] pbRecvBuffer, ref uint pcbRecvLength);
 
         [DllImport("winscard.dll")]
         public static extern uint SCardControl(CardSafeHandle hCard, uint dwControlCode, byte[] lpInBuffer, uint cbInBufferSize, [Out] byte[] lpOutBuffer, uint cbOutBufferSize, out uint lpBytesReturned);
