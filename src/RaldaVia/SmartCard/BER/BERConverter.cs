@@ -53,12 +53,10 @@ namespace RaldaVia.SmartCard.BER
                     BERDataFieldAttribute attr = null;
                     foreach (var field_attr in p.GetCustomAttributes(typeof(BERDataFieldAttribute), true))
                     {
+                        if (field_attr is BERDataFieldAttribute)
                         {
-                            if (field_attr is BERDataFieldAttribute)
-                            {
-                                attr = (BERDataFieldAttribute)field_attr;
-                                break;
-                            }
+                            attr = (BERDataFieldAttribute)field_attr;
+                            break;
                         }
                     }
                     list.Add(new BERDataFieldSorted(p, obj, attr));
@@ -71,17 +69,15 @@ namespace RaldaVia.SmartCard.BER
                 // elements in the data.
                 list.Sort();
 
-                var copy = new System.Collections.Generic.List<BERDataFieldSorted>(list);
-
-                copy.ForEach((berdataFieldSorted_0) =>
+                list.ForEach((field) =>
                 {
                     // Unpacking stops once fewer than two bytes remain; fields not reached, or
                     // unpacked as null, keep their constructor values.
                     if (index < instance.Length - 1)
                     {
-                        BERObject berobject_ = berdataFieldSorted_0.Unpack(instance, ref index);
-                        if (berobject_ != null)
-                            berdataFieldSorted_0.SetValue(berobject_);
+                        BERObject berObject = field.Unpack(instance, ref index);
+                        if (berObject != null)
+                            field.SetValue(berObject);
                     }
                 });
             }
@@ -145,16 +141,14 @@ namespace RaldaVia.SmartCard.BER
             if (list.Count > 0)
             {
                 list.Sort();
-                var copy = new System.Collections.Generic.List<BERDataFieldSorted>(list);
-
-                copy.ForEach((berdataFieldSorted_0) =>
+                list.ForEach((field) =>
                 {
-                    BERObject berobject_ = berdataFieldSorted_0.Pack();
+                    BERObject berObject = field.Pack();
                     // A null value is left out unless the field is marked required.
-                    if (berobject_ == null && berdataFieldSorted_0.Attribute.IsRequired)
-                        throw new Exception(string.Format("Ошибка упаковки объекта. Поле <{0}> является обязательным и не может быть равно <null>.", berdataFieldSorted_0.Name));
+                    if (berObject == null && field.Attribute.IsRequired)
+                        throw new Exception(string.Format("Ошибка упаковки объекта. Поле <{0}> является обязательным и не может быть равно <null>.", field.Name));
 
-                    if (berobject_ != null) s.Add(berobject_);
+                    if (berObject != null) s.Add(berObject);
 
                 });
             }

@@ -159,24 +159,22 @@ namespace RaldaVia.SmartCard.BER
                 throw new Exception("Неверные данные BER-TLV. Ошибка получение заголовка объекта.");
 
             int tag_length = 1;
-            int addition_offset = 1;
-            bool HaDetLongTaq = ((BinaryOperations.GetBitRange(data[index], 0, 4)) == 0x1F);
+            bool hasNextOctet = BinaryOperations.GetBitRange(data[index], 0, 4) == 0x1F;
 
             // Each later octet with bit 7 set is followed by another; reading stops at one with
             // bit 7 clear, or throws if the data ends first.
-            while (HaDetLongTaq && tag_length <= 8)
+            while (hasNextOctet && tag_length <= 8)
             {
                 if (index + tag_length >= data.Length)
                     throw new Exception("Неверные данные BER-TLV. Ошибка получение заголовка объекта.");
 
-                HaDetLongTaq = BinaryOperations.GetBitState(data[index + tag_length], 7);
+                hasNextOctet = BinaryOperations.GetBitState(data[index + tag_length], 7);
                 tag_length++;
-                addition_offset++;
             }
 
             RawValue = data.GetRange(index, tag_length);
             // index ends just past the last tag octet.
-            index = index + addition_offset;
+            index = index + tag_length;
         }
 
         public static implicit operator BERTag(CByte data)
