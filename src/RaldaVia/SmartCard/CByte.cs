@@ -105,7 +105,7 @@ namespace RaldaVia.SmartCard
 
             list.Reverse();
 
-            return (CByte)list.ToArray();
+            return list.ToArray();
         }
 
         public void PadLeft(int count, byte value = 0)
@@ -282,7 +282,7 @@ namespace RaldaVia.SmartCard
             }
             else if (value.ToUpper().StartsWith("S:"))
             {
-                return new CByte(StringExtensions.GetBytes((string)value.Substring(2), 1251));
+                return new CByte(StringExtensions.GetBytes(value.Substring(2), 1251));
             }
             else if (value.ToUpper().StartsWith("BASE64:"))
             {
@@ -295,7 +295,7 @@ namespace RaldaVia.SmartCard
             }
             else
             {
-                return new CByte(StringExtensions.GetBytes((string)value, 1251));
+                return new CByte(StringExtensions.GetBytes(value, 1251));
             }
         }
 
@@ -465,21 +465,21 @@ namespace RaldaVia.SmartCard
             valueBitLength += valueBitLength > 8 ? ((16 - (valueBitLength % 16)) > 0 ? valueBitLength % 16 : 16) : (0); 
 
             // формируем массив байт для отправки. выделяем под байты необходимые биты. 
-            byte[] tempLength = new byte[valueBitLength / 8];
+            byte[] result = new byte[valueBitLength / 8];
 
             // перебираем с последнего байта, начиная с 0-го бита. 
             int posBit = 0;
 
-            for (int i = tempLength.Length - 1; i >= 0; i--)
+            for (int i = result.Length - 1; i >= 0; i--)
             {
                 // перебираем побитно, сдвигаем на 8 бит
-                tempLength[i] = (byte)BinaryOperations.GetBitRange(value, posBit, posBit + 8);
+                result[i] = (byte)BinaryOperations.GetBitRange(value, posBit, posBit + 8);
 
                 // сдвигаем на 8 бит
                 posBit += 8;
             }
 
-            return tempLength;
+            return result;
         }
 
         /// <summary>

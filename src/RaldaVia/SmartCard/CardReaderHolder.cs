@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using RaldaVia.SmartCard.CRT288;
-using RaldaVia;
 
 namespace RaldaVia.SmartCard
 {

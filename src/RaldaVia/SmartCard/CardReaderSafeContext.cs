@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using RaldaVia.SmartCard.CRT288;
-using RaldaVia;
 
 namespace RaldaVia.SmartCard
 {

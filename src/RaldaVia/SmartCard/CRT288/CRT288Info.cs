@@ -1,6 +1,4 @@
 using System;
-using RaldaVia.SmartCard;
-using RaldaVia;
 
 namespace RaldaVia.SmartCard.CRT288
 {
@@ -16,7 +14,7 @@ namespace RaldaVia.SmartCard.CRT288
         public string Com;
         public uint Handle;
         public string ATR;
-        public RaldaVia.SmartCard.SCARDPROTOCOL Protocol;
+        public SCARDPROTOCOL Protocol;
         /// <summary>
         /// Sent as the single data byte of the cold-reset command; the default is the ASCII
         /// character '3'.
@@ -34,8 +32,8 @@ namespace RaldaVia.SmartCard.CRT288
         public int CloseDevice() 
         {
             int result;
-            if (        InfoDevice ==  Device.Usb) { result = RaldaVia.SmartCard.CRT288.CRT288API.CRT288KUClose(Handle); }
-            else { result = RaldaVia.SmartCard.CRT288.CRT288API.CRT288KRClose(Handle); }
+            if (        InfoDevice ==  Device.Usb) { result = CRT288API.CRT288KUClose(Handle); }
+            else { result = CRT288API.CRT288KRClose(Handle); }
             // Zeroed whatever the close result, so the safe handles treat the device as closed.
             Handle = 0;
             return result;
@@ -57,15 +55,15 @@ namespace RaldaVia.SmartCard.CRT288
                 sCommand    = (byte)'Q';        // ASCII '51h'
 		        sMode       = (byte)'0';
 		        byte ErrCode, ErrCode2;
-                ErrCode = ErrCode2 = (byte)0;
+                ErrCode = ErrCode2 = 0;
                 sendLength = 1;
 		        recvSize = 0;
                 sendBuffer[0] = CpuMode;
 		        int result;
                 if (InfoDevice == Device.Usb)
-                    result = RaldaVia.SmartCard.CRT288.CRT288API.USB_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
+                    result = CRT288API.USB_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
                 else
-                    result = RaldaVia.SmartCard.CRT288.CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
+                    result = CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
 
 		        if (result == 0)
 	            {
@@ -108,15 +106,15 @@ namespace RaldaVia.SmartCard.CRT288
 		        sMode       = (byte)'1';
 
                 byte ErrCode, ErrCode2;
-                ErrCode = ErrCode2 = (byte)0;
+                ErrCode = ErrCode2 = 0;
                 // Power off sends no data bytes.
                 sendLength = 0;
 		        recvSize = 0;
                 int result;
                 if (InfoDevice == Device.Usb)
-                    result = RaldaVia.SmartCard.CRT288.CRT288API.USB_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
+                    result = CRT288API.USB_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
                 else
-                    result = RaldaVia.SmartCard.CRT288.CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
+                    result = CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, sendLength, sendBuffer, ref recvCommand, ref ErrCode, ref ErrCode2, ref recvSize, recvBuffer);
 
                 // Only a missing handle throws. A failed call or a reply other than 'P' returns
                 // silently.
@@ -141,12 +139,12 @@ namespace RaldaVia.SmartCard.CRT288
                 byte sCommand = (byte)'Q';        // ASCII '51h'
                 byte sMode = (byte)'9';
                 byte ErrCode, ErrCode2;
-                ErrCode = ErrCode2 = (byte)0;
+                ErrCode = ErrCode2 = 0;
 		        int result;
 		        if (InfoDevice == Device.Usb)
-                    result = RaldaVia.SmartCard.CRT288.CRT288API.USB_ExeCommand(Handle, sCommand, sMode, lSendLength, sendData, ref recvCommand, ref ErrCode, ref ErrCode2, ref lRecvSize, recvData);
+                    result = CRT288API.USB_ExeCommand(Handle, sCommand, sMode, lSendLength, sendData, ref recvCommand, ref ErrCode, ref ErrCode2, ref lRecvSize, recvData);
 		        else
-			        result = RaldaVia.SmartCard.CRT288.CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, lSendLength, sendData, ref recvCommand, ref ErrCode, ref ErrCode2, ref lRecvSize, recvData);
+			        result = CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, lSendLength, sendData, ref recvCommand, ref ErrCode, ref ErrCode2, ref lRecvSize, recvData);
 		        // The count the library reports is copied back before the result is checked, so it
 		        // is updated even on failure.
 		        recvDataSize = lRecvSize;
@@ -180,9 +178,9 @@ namespace RaldaVia.SmartCard.CRT288
                 sendDataSize = recvDataSize = 0;
 		        int result;
 		        if (InfoDevice == Device.Usb)
-			        result = RaldaVia.SmartCard.CRT288.CRT288API.USB_ExeCommand(Handle, sCommand, sMode, sendDataSize, sBuffer, ref recvCommand, ref lErrorCode, ref lErrorCode2, ref recvDataSize, rBuffer);
+			        result = CRT288API.USB_ExeCommand(Handle, sCommand, sMode, sendDataSize, sBuffer, ref recvCommand, ref lErrorCode, ref lErrorCode2, ref recvDataSize, rBuffer);
 		        else
-			        result = RaldaVia.SmartCard.CRT288.CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, sendDataSize, sBuffer, ref recvCommand, ref lErrorCode, ref lErrorCode2, ref recvDataSize, rBuffer);
+			        result = CRT288API.RS232_ExeCommand(Handle, sCommand, sMode, sendDataSize, sBuffer, ref recvCommand, ref lErrorCode, ref lErrorCode2, ref recvDataSize, rBuffer);
                 if (result == 0)
                 {
 			        if (recvCommand == 'P')

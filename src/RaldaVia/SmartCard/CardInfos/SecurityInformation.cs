@@ -30,7 +30,7 @@ namespace RaldaVia.SmartCard.CardInfos
             get
             {
                 if (certificate == null)
-                    certificate = CryptoAPI.GetCMSSignerCertificate((byte[])rawData);
+                    certificate = CryptoAPI.GetCMSSignerCertificate(rawData);
                 return certificate;
             }
         }
@@ -43,7 +43,7 @@ namespace RaldaVia.SmartCard.CardInfos
             get
             {
                 if (decodedContent == null)
-                    decodedContent = (CByte)CryptoAPI.DecodeCMS((byte[])rawData);
+                    decodedContent = CryptoAPI.DecodeCMS(rawData);
                 // The decoded content must hold at least 44 bytes: 32 bytes of hash starting at
                 // offset 12.
                 return decodedContent[12, 32]; //Выделяем хэш из структуры контроля целостности информации (32 байта)
