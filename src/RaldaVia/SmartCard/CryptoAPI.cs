@@ -100,93 +100,93 @@ namespace RaldaVia.SmartCard
                 throw new ArgumentException("Параметр не может быть <null>.", "RawData");
             }
 
-            IntPtr IntPt = IntPtr.Zero;
-            if (!CryptoAPI.CryptAcquireContext(ref IntPt, null, null, 75, CryptAcquireContextFlags.CRYPT_VERIFYCONTEXT))
+            IntPtr hProv = IntPtr.Zero;
+            if (!CryptoAPI.CryptAcquireContext(ref hProv, null, null, PROVIDER_TYPE, CryptAcquireContextFlags.CRYPT_VERIFYCONTEXT))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr IntPt2 = IntPtr.Zero;
-            if (!CryptoAPI.CryptCreateHash(IntPt, 32798U, IntPtr.Zero, 0U, ref IntPt2))
+            IntPtr hHash = IntPtr.Zero;
+            if (!CryptoAPI.CryptCreateHash(hProv, CALG_GR3411, IntPtr.Zero, 0U, ref hHash))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptHashData(IntPt2, RawData, (uint)RawData.Length, 0U))
+            if (!CryptoAPI.CryptHashData(hHash, RawData, (uint)RawData.Length, 0U))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
             uint dwDataLen = 0U;
-            if (!CryptoAPI.CryptGetHashParam(IntPt2, HashParameterType.HP_HASHSIZE, null, ref dwDataLen, 0U))
+            if (!CryptoAPI.CryptGetHashParam(hHash, HashParameterType.HP_HASHSIZE, null, ref dwDataLen, 0U))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            byte[] array = new byte[dwDataLen];
-            if (!CryptoAPI.CryptGetHashParam(IntPt2, HashParameterType.HP_HASHSIZE, array, ref dwDataLen, 0U))
+            byte[] buffer = new byte[dwDataLen];
+            if (!CryptoAPI.CryptGetHashParam(hHash, HashParameterType.HP_HASHSIZE, buffer, ref dwDataLen, 0U))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            dwDataLen = ((uint)array[3] << 24) | ((uint)array[2] << 16) | ((uint)array[1] << 8) | array[0];
-            array = new byte[dwDataLen];
-            bool result = CryptoAPI.CryptGetHashParam(IntPt2, HashParameterType.HP_HASHVAL, array, ref dwDataLen, 0U);
-            if (IntPt2 != IntPtr.Zero)
+            dwDataLen = ((uint)buffer[3] << 24) | ((uint)buffer[2] << 16) | ((uint)buffer[1] << 8) | buffer[0];
+            buffer = new byte[dwDataLen];
+            bool result = CryptoAPI.CryptGetHashParam(hHash, HashParameterType.HP_HASHVAL, buffer, ref dwDataLen, 0U);
+            if (hHash != IntPtr.Zero)
             {
-                CryptoAPI.CryptDestroyHash(IntPt2);
+                CryptoAPI.CryptDestroyHash(hHash);
             }
-            if (IntPt != IntPtr.Zero)
+            if (hProv != IntPtr.Zero)
             {
-                CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                CryptoAPI.CryptReleaseContext(hProv, 0U);
             }
             if (!result)
             {
                 throw CryptoAPIException.GetLastWin32Error();
             }
 
-            return array;
+            return buffer;
         }
 
         public static byte[] SignHash(X509Certificate2 certificate, byte[] hash)
@@ -213,13 +213,13 @@ namespace RaldaVia.SmartCard
                 throw win32Error;
             }
 
-            IntPtr hash2 = IntPtr.Zero;
-            if (!CryptoAPI.CryptCreateHash(hCryptProv, 32798U, IntPtr.Zero, 0U, ref hash2))
+            IntPtr hHash = IntPtr.Zero;
+            if (!CryptoAPI.CryptCreateHash(hCryptProv, CALG_GR3411, IntPtr.Zero, 0U, ref hHash))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (hash2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(hash2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
                 if (hCryptProv != IntPtr.Zero)
                 {
@@ -228,12 +228,12 @@ namespace RaldaVia.SmartCard
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptSetHashParam(hash2, HashParameterType.HP_HASHVAL, hash, 0U))
+            if (!CryptoAPI.CryptSetHashParam(hHash, HashParameterType.HP_HASHVAL, hash, 0U))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (hash2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(hash2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
                 if (hCryptProv != IntPtr.Zero)
                 {
@@ -243,12 +243,12 @@ namespace RaldaVia.SmartCard
             }
 
             uint dwDataLen = 0U;
-            if (!CryptoAPI.CryptSignHash(hash2, dwKeySpec, null, 0U, null, ref dwDataLen))
+            if (!CryptoAPI.CryptSignHash(hHash, dwKeySpec, null, 0U, null, ref dwDataLen))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (hash2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(hash2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
                 if (hCryptProv != IntPtr.Zero)
                 {
@@ -257,13 +257,13 @@ namespace RaldaVia.SmartCard
                 throw win32Error;
             }
 
-            byte[] array = new byte[(int)dwDataLen];
-            if (!CryptoAPI.CryptSignHash(hash2, dwKeySpec, null, 0U, array, ref dwDataLen))
+            byte[] signature = new byte[(int)dwDataLen];
+            if (!CryptoAPI.CryptSignHash(hHash, dwKeySpec, null, 0U, signature, ref dwDataLen))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (hash2 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(hash2);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
                 if (hCryptProv != IntPtr.Zero)
                 {
@@ -272,9 +272,9 @@ namespace RaldaVia.SmartCard
                 throw win32Error;
             }
 
-            CryptoAPI.CryptDestroyHash(hash2);
+            CryptoAPI.CryptDestroyHash(hHash);
             CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
-            return array;
+            return signature;
         }
 
         public static byte[] EncodeCMS(X509Certificate2 certificate, byte[] RawData)
@@ -298,154 +298,150 @@ namespace RaldaVia.SmartCard
                 throw new ArgumentException("Параметр не может быть <null>.", "RawData");
             }
 
-            IntPtr IntPt = IntPtr.Zero;
-            uint num = 0U;
-            bool flag = false;
-            if (!CryptoAPI.CryptAcquireCertificatePrivateKey(certificate.Handle, CryptAcquireCertificatePrivateKeyFlags.CRYPT_ACQUIRE_COMPARE_KEY_FLAG, IntPtr.Zero, ref IntPt, ref num, ref flag))
+            IntPtr hCryptProv = IntPtr.Zero;
+            uint dwKeySpec = 0U;
+            bool fCallerFreeProvOrNCryptKey = false;
+            if (!CryptoAPI.CryptAcquireCertificatePrivateKey(certificate.Handle, CryptAcquireCertificatePrivateKeyFlags.CRYPT_ACQUIRE_COMPARE_KEY_FLAG, IntPtr.Zero, ref hCryptProv, ref dwKeySpec, ref fCallerFreeProvOrNCryptKey))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
 
-            CMSG_SIGNER_ENCODE_INFO cmsg_SIGNER_ENCODE_INFO = new CMSG_SIGNER_ENCODE_INFO(Marshal.SizeOf(typeof(CMSG_SIGNER_ENCODE_INFO)));
-            BLOB[] array = new BLOB[1];
-            CMSG_SIGNER_ENCODE_INFO[] array2 = new CMSG_SIGNER_ENCODE_INFO[1];
-            CMSG_SIGNED_ENCODE_INFO cmsg_SIGNED_ENCODE_INFO = new CMSG_SIGNED_ENCODE_INFO(Marshal.SizeOf(typeof(CMSG_SIGNED_ENCODE_INFO)));
-            BLOB bLOB = default(BLOB);
-            IntPtr intPtr = CryptoAPI.CertCreateCertificateContext(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, certificate.RawData, (uint)certificate.RawData.Length);
-            if (intPtr == IntPtr.Zero)
+            CMSG_SIGNER_ENCODE_INFO signerInfo = new CMSG_SIGNER_ENCODE_INFO(Marshal.SizeOf(typeof(CMSG_SIGNER_ENCODE_INFO)));
+            CMSG_SIGNED_ENCODE_INFO signedInfo = new CMSG_SIGNED_ENCODE_INFO(Marshal.SizeOf(typeof(CMSG_SIGNED_ENCODE_INFO)));
+            BLOB certBlob = default(BLOB);
+            IntPtr pCertContext = CryptoAPI.CertCreateCertificateContext(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, certificate.RawData, (uint)certificate.RawData.Length);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
 
-            CERT_CONTEXT cert_CONTEXT = (CERT_CONTEXT)Marshal.PtrToStructure(intPtr, typeof(CERT_CONTEXT));
-            cmsg_SIGNER_ENCODE_INFO.pCertInfo = cert_CONTEXT.pCertInfo;
-            cmsg_SIGNER_ENCODE_INFO.hCryptProvOrhNCryptKey = IntPt;
-            cmsg_SIGNER_ENCODE_INFO.dwKeySpec = (int)num;
-            cmsg_SIGNER_ENCODE_INFO.HashAlgorithm.pszObjId = "1.2.643.2.2.9";
-            cmsg_SIGNER_ENCODE_INFO.HashAlgorithm.Parameters.cbData = 0U;
-            cmsg_SIGNER_ENCODE_INFO.HashAlgorithm.Parameters.pbData = IntPtr.Zero;
-            cmsg_SIGNER_ENCODE_INFO.pvHashAuxInfo = IntPtr.Zero;
-            cmsg_SIGNER_ENCODE_INFO.HashEncryptionAlgorithm.pszObjId = "1.2.643.2.2.3";
-            array2[0] = cmsg_SIGNER_ENCODE_INFO;
-            bLOB.cbData = cert_CONTEXT.cbCertEncoded;
-            bLOB.pbData = cert_CONTEXT.pbCertEncoded;
-            array[0] = bLOB;
-            IntPtr intPtr2 = Marshal.AllocHGlobal(Marshal.SizeOf((object)cmsg_SIGNER_ENCODE_INFO));
-            Marshal.StructureToPtr((object)cmsg_SIGNER_ENCODE_INFO, intPtr2, false);
-            IntPtr intPtr3 = Marshal.AllocHGlobal(Marshal.SizeOf((object)bLOB));
-            Marshal.StructureToPtr((object)bLOB, intPtr3, false);
-            cmsg_SIGNED_ENCODE_INFO.cSigners = 1U;
-            cmsg_SIGNED_ENCODE_INFO.rgSigners = intPtr2;
-            cmsg_SIGNED_ENCODE_INFO.cCertEncoded = 1U;
-            cmsg_SIGNED_ENCODE_INFO.rgCertEncoded = intPtr3;
-            cmsg_SIGNED_ENCODE_INFO.rgCrlEncoded = IntPtr.Zero;
-            uint num2 = CryptoAPI.CryptMsgCalculateEncodedLength(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, (CryptoCMSFlag)(isDetachedSignature ? 4 : 0), CryptoCMSType.CMSG_SIGNED, ref cmsg_SIGNED_ENCODE_INFO, null, (uint)RawData.Length);
-            if (num2 == 0U)
+            CERT_CONTEXT certContext = (CERT_CONTEXT)Marshal.PtrToStructure(pCertContext, typeof(CERT_CONTEXT));
+            signerInfo.pCertInfo = certContext.pCertInfo;
+            signerInfo.hCryptProvOrhNCryptKey = hCryptProv;
+            signerInfo.dwKeySpec = (int)dwKeySpec;
+            signerInfo.HashAlgorithm.pszObjId = "1.2.643.2.2.9";
+            signerInfo.HashAlgorithm.Parameters.cbData = 0U;
+            signerInfo.HashAlgorithm.Parameters.pbData = IntPtr.Zero;
+            signerInfo.pvHashAuxInfo = IntPtr.Zero;
+            signerInfo.HashEncryptionAlgorithm.pszObjId = "1.2.643.2.2.3";
+            certBlob.cbData = certContext.cbCertEncoded;
+            certBlob.pbData = certContext.pbCertEncoded;
+            IntPtr pSigners = Marshal.AllocHGlobal(Marshal.SizeOf(signerInfo));
+            Marshal.StructureToPtr(signerInfo, pSigners, false);
+            IntPtr pCertBlobs = Marshal.AllocHGlobal(Marshal.SizeOf(certBlob));
+            Marshal.StructureToPtr(certBlob, pCertBlobs, false);
+            signedInfo.cSigners = 1U;
+            signedInfo.rgSigners = pSigners;
+            signedInfo.cCertEncoded = 1U;
+            signedInfo.rgCertEncoded = pCertBlobs;
+            signedInfo.rgCrlEncoded = IntPtr.Zero;
+            uint cbEncoded = CryptoAPI.CryptMsgCalculateEncodedLength(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, (CryptoCMSFlag)(isDetachedSignature ? 4 : 0), CryptoCMSType.CMSG_SIGNED, ref signedInfo, null, (uint)RawData.Length);
+            if (cbEncoded == 0U)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
-                if (intPtr != IntPtr.Zero)
+                if (pCertContext != IntPtr.Zero)
                 {
-                    CryptoAPI.CertFreeCertificateContext(intPtr);
+                    CryptoAPI.CertFreeCertificateContext(pCertContext);
                 }
-                if (intPtr2 != IntPtr.Zero)
+                if (pSigners != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr2);
+                    Marshal.FreeHGlobal(pSigners);
                 }
-                if (intPtr3 != IntPtr.Zero)
+                if (pCertBlobs != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr3);
+                    Marshal.FreeHGlobal(pCertBlobs);
                 }
                 throw win32Error;
             }
 
-            IntPtr intPtr4 = CryptoAPI.CryptMsgOpenToEncode(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, (CryptoCMSFlag)(isDetachedSignature ? 4 : 0), CryptoCMSType.CMSG_SIGNED, ref cmsg_SIGNED_ENCODE_INFO, null, IntPtr.Zero);
-            if (!(IntPtr.Zero != intPtr4))
+            IntPtr hMsg = CryptoAPI.CryptMsgOpenToEncode(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, (CryptoCMSFlag)(isDetachedSignature ? 4 : 0), CryptoCMSType.CMSG_SIGNED, ref signedInfo, null, IntPtr.Zero);
+            if (hMsg == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
-                if (intPtr != IntPtr.Zero)
+                if (pCertContext != IntPtr.Zero)
                 {
-                    CryptoAPI.CertFreeCertificateContext(intPtr);
+                    CryptoAPI.CertFreeCertificateContext(pCertContext);
                 }
-                if (intPtr2 != IntPtr.Zero)
+                if (pSigners != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr2);
+                    Marshal.FreeHGlobal(pSigners);
                 }
-                if (intPtr3 != IntPtr.Zero)
+                if (pCertBlobs != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr3);
+                    Marshal.FreeHGlobal(pCertBlobs);
                 }
-                if (intPtr4 != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr4);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptMsgUpdate(intPtr4, RawData, (uint)RawData.Length, true))
+            if (!CryptoAPI.CryptMsgUpdate(hMsg, RawData, (uint)RawData.Length, true))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
-                if (intPtr != IntPtr.Zero)
+                if (pCertContext != IntPtr.Zero)
                 {
-                    CryptoAPI.CertFreeCertificateContext(intPtr);
+                    CryptoAPI.CertFreeCertificateContext(pCertContext);
                 }
-                if (intPtr2 != IntPtr.Zero)
+                if (pSigners != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr2);
+                    Marshal.FreeHGlobal(pSigners);
                 }
-                if (intPtr3 != IntPtr.Zero)
+                if (pCertBlobs != IntPtr.Zero)
                 {
-                    Marshal.FreeHGlobal(intPtr3);
+                    Marshal.FreeHGlobal(pCertBlobs);
                 }
-                if (intPtr4 != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr4);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            byte[] array3 = new byte[num2];
-            bool result = CryptoAPI.CryptMsgGetParam(intPtr4, CryptoMessageParameterType.CMSG_CONTENT_PARAM, 0U, array3, ref num2);
-            if (intPtr != IntPtr.Zero)
+            byte[] encoded = new byte[cbEncoded];
+            bool result = CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_CONTENT_PARAM, 0U, encoded, ref cbEncoded);
+            if (pCertContext != IntPtr.Zero)
             {
-                CryptoAPI.CertFreeCertificateContext(intPtr);
+                CryptoAPI.CertFreeCertificateContext(pCertContext);
             }
-            if (intPtr2 != IntPtr.Zero)
+            if (pSigners != IntPtr.Zero)
             {
-                Marshal.FreeHGlobal(intPtr2);
+                Marshal.FreeHGlobal(pSigners);
             }
-            if (intPtr3 != IntPtr.Zero)
+            if (pCertBlobs != IntPtr.Zero)
             {
-                Marshal.FreeHGlobal(intPtr3);
+                Marshal.FreeHGlobal(pCertBlobs);
             }
-            if (intPtr4 != IntPtr.Zero)
+            if (hMsg != IntPtr.Zero)
             {
-                CryptoAPI.CryptMsgClose(intPtr4);
+                CryptoAPI.CryptMsgClose(hMsg);
             }
-            if (IntPt != IntPtr.Zero)
+            if (hCryptProv != IntPtr.Zero)
             {
-                CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
             }
             if (!result)
             {
@@ -453,7 +449,7 @@ namespace RaldaVia.SmartCard
                 throw win32Error;
             }
 
-            return array3;
+            return encoded;
         }
 
         public static byte[] DecodeCMS(byte[] cms_message)
@@ -478,147 +474,147 @@ namespace RaldaVia.SmartCard
 
         private static byte[] DecodeCMS_Internal(byte[] cms_message, bool do_additional_verification, bool isDetachedSignature, byte[] DetachedDataBlob, X509RevocationFlag revocation, X509RevocationMode mode, X509VerificationFlags verificationFlags)
         {
-            CERT_CONTEXT cert_CONTEXT = default(CERT_CONTEXT);
-            IntPtr source = IntPtr.Zero;
-            IntPtr intPtr = IntPtr.Zero;
-            IntPtr intPtr2 = IntPtr.Zero;
-            uint num = 0U;
-            uint num2 = 0U;
-            source = CryptoAPI.CryptMsgOpenToDecode(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, (CryptoCMSFlag)(isDetachedSignature ? 4 : 0), CryptoCMSType.NONE, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-            if (!(IntPtr.Zero != source))
+            CERT_CONTEXT certContext = default(CERT_CONTEXT);
+            IntPtr hMsg = IntPtr.Zero;
+            IntPtr pCertContext = IntPtr.Zero;
+            IntPtr hStore = IntPtr.Zero;
+            uint cbContent = 0U;
+            uint cbSignerInfo = 0U;
+            hMsg = CryptoAPI.CryptMsgOpenToDecode(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, (CryptoCMSFlag)(isDetachedSignature ? 4 : 0), CryptoCMSType.NONE, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            if (hMsg == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptMsgUpdate(source, cms_message, (uint)cms_message.Length, true))
+            if (!CryptoAPI.CryptMsgUpdate(hMsg, cms_message, (uint)cms_message.Length, true))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            if (isDetachedSignature && DetachedDataBlob != null && !CryptoAPI.CryptMsgUpdate(source, DetachedDataBlob, (uint)DetachedDataBlob.Length, true))
+            if (isDetachedSignature && DetachedDataBlob != null && !CryptoAPI.CryptMsgUpdate(hMsg, DetachedDataBlob, (uint)DetachedDataBlob.Length, true))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            num2 = 0U;
-            if (!CryptoAPI.CryptMsgGetParam(source, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, null, ref num2))
+            cbSignerInfo = 0U;
+            if (!CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, null, ref cbSignerInfo))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            byte[] pvData = new byte[num2];
-            if (!CryptoAPI.CryptMsgGetParam(source, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, pvData, ref num2))
+            byte[] pvData = new byte[cbSignerInfo];
+            if (!CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, pvData, ref cbSignerInfo))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            intPtr2 = CryptoAPI.CertOpenStore(1, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, IntPtr.Zero, 0, source);
-            if (!(intPtr2 != IntPtr.Zero))
+            hStore = CryptoAPI.CertOpenStore(CERT_STORE_PROV_MSG, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, IntPtr.Zero, 0, hMsg);
+            if (hStore == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            intPtr = CryptoAPI.CertGetSubjectCertificateFromStore(intPtr2, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, pvData);
-            if (!(intPtr != IntPtr.Zero))
+            pCertContext = CryptoAPI.CertGetSubjectCertificateFromStore(hStore, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, pvData);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
-                if (intPtr2 != IntPtr.Zero)
+                if (hStore != IntPtr.Zero)
                 {
-                    CryptoAPI.CertCloseStore(intPtr2, 1);
+                    CryptoAPI.CertCloseStore(hStore, CERT_CLOSE_STORE_FORCE_FLAG);
                 }
                 throw win32Error;
             }
 
-            cert_CONTEXT = (CERT_CONTEXT)Marshal.PtrToStructure(intPtr, typeof(CERT_CONTEXT));
+            certContext = (CERT_CONTEXT)Marshal.PtrToStructure(pCertContext, typeof(CERT_CONTEXT));
             if (do_additional_verification)
             {
-                CryptoAPI.VerifyCertificateChain(intPtr, revocation, mode, verificationFlags);
+                CryptoAPI.VerifyCertificateChain(pCertContext, revocation, mode, verificationFlags);
             }
 
-            if (!CryptoAPI.CryptMsgControl(source, MessageControlType.NONE, MessageControlType.CMSG_CTRL_VERIFY_SIGNATURE, cert_CONTEXT.pCertInfo))
+            if (!CryptoAPI.CryptMsgControl(hMsg, MessageControlType.NONE, MessageControlType.CMSG_CTRL_VERIFY_SIGNATURE, certContext.pCertInfo))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
-                if (!do_additional_verification && intPtr != IntPtr.Zero)
+                if (!do_additional_verification && pCertContext != IntPtr.Zero)
                 {
-                    CryptoAPI.CertFreeCertificateContext(intPtr);
+                    CryptoAPI.CertFreeCertificateContext(pCertContext);
                 }
-                if (intPtr2 != IntPtr.Zero)
+                if (hStore != IntPtr.Zero)
                 {
-                    CryptoAPI.CertCloseStore(intPtr2, 1);
+                    CryptoAPI.CertCloseStore(hStore, CERT_CLOSE_STORE_FORCE_FLAG);
                 }
                 throw win32Error;
             }
 
-            num = 0U;
-            if (!CryptoAPI.CryptMsgGetParam(source, CryptoMessageParameterType.CMSG_CONTENT_PARAM, 0U, null, ref num))
+            cbContent = 0U;
+            if (!CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_CONTENT_PARAM, 0U, null, ref cbContent))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (source != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(source);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
-                if (!do_additional_verification && intPtr != IntPtr.Zero)
+                if (!do_additional_verification && pCertContext != IntPtr.Zero)
                 {
-                    CryptoAPI.CertFreeCertificateContext(intPtr);
+                    CryptoAPI.CertFreeCertificateContext(pCertContext);
                 }
-                if (intPtr2 != IntPtr.Zero)
+                if (hStore != IntPtr.Zero)
                 {
-                    CryptoAPI.CertCloseStore(intPtr2, 1);
+                    CryptoAPI.CertCloseStore(hStore, CERT_CLOSE_STORE_FORCE_FLAG);
                 }
                 throw win32Error;
             }
 
-            cms_message = new byte[num];
-            bool result = CryptoAPI.CryptMsgGetParam(source, CryptoMessageParameterType.CMSG_CONTENT_PARAM, 0U, cms_message, ref num);
-            if (source != IntPtr.Zero)
+            cms_message = new byte[cbContent];
+            bool result = CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_CONTENT_PARAM, 0U, cms_message, ref cbContent);
+            if (hMsg != IntPtr.Zero)
             {
-                CryptoAPI.CryptMsgClose(source);
+                CryptoAPI.CryptMsgClose(hMsg);
             }
-            if (!do_additional_verification && intPtr != IntPtr.Zero)
+            if (!do_additional_verification && pCertContext != IntPtr.Zero)
             {
-                CryptoAPI.CertFreeCertificateContext(intPtr);
+                CryptoAPI.CertFreeCertificateContext(pCertContext);
             }
-            if (intPtr2 != IntPtr.Zero)
+            if (hStore != IntPtr.Zero)
             {
-                CryptoAPI.CertCloseStore(intPtr2, 1);
+                CryptoAPI.CertCloseStore(hStore, CERT_CLOSE_STORE_FORCE_FLAG);
             }
             if (!result)
             {
@@ -630,83 +626,83 @@ namespace RaldaVia.SmartCard
 
         public static X509Certificate2 GetCMSSignerCertificate(byte[] cms_message)
         {
-            IntPtr intPtr = IntPtr.Zero;
-            IntPtr intPtr2 = IntPtr.Zero;
-            IntPtr intPtr3 = IntPtr.Zero;
-            uint num = 0U;
-            intPtr = CryptoAPI.CryptMsgOpenToDecode(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, CryptoCMSFlag.NONE, CryptoCMSType.NONE, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-            if (!(IntPtr.Zero != intPtr))
+            IntPtr hMsg = IntPtr.Zero;
+            IntPtr pCertContext = IntPtr.Zero;
+            IntPtr hStore = IntPtr.Zero;
+            uint cbSignerInfo = 0U;
+            hMsg = CryptoAPI.CryptMsgOpenToDecode(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, CryptoCMSFlag.NONE, CryptoCMSType.NONE, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            if (hMsg == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (intPtr != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptMsgUpdate(intPtr, cms_message, (uint)cms_message.Length, true))
+            if (!CryptoAPI.CryptMsgUpdate(hMsg, cms_message, (uint)cms_message.Length, true))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (intPtr != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            num = 0U;
-            if (!CryptoAPI.CryptMsgGetParam(intPtr, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, null, ref num))
+            cbSignerInfo = 0U;
+            if (!CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, null, ref cbSignerInfo))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (intPtr != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            byte[] pvData = new byte[num];
-            if (!CryptoAPI.CryptMsgGetParam(intPtr, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, pvData, ref num))
+            byte[] pvData = new byte[cbSignerInfo];
+            if (!CryptoAPI.CryptMsgGetParam(hMsg, CryptoMessageParameterType.CMSG_SIGNER_CERT_INFO_PARAM, 0U, pvData, ref cbSignerInfo))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (intPtr != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            intPtr3 = CryptoAPI.CertOpenStore(1, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, IntPtr.Zero, 0, intPtr);
-            if (!(intPtr3 != IntPtr.Zero))
+            hStore = CryptoAPI.CertOpenStore(CERT_STORE_PROV_MSG, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, IntPtr.Zero, 0, hMsg);
+            if (hStore == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (intPtr != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
                 throw win32Error;
             }
 
-            intPtr2 = CryptoAPI.CertGetSubjectCertificateFromStore(intPtr3, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, pvData);
-            if (!(intPtr2 != IntPtr.Zero))
+            pCertContext = CryptoAPI.CertGetSubjectCertificateFromStore(hStore, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, pvData);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (intPtr != IntPtr.Zero)
+                if (hMsg != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptMsgClose(intPtr);
+                    CryptoAPI.CryptMsgClose(hMsg);
                 }
-                if (intPtr3 != IntPtr.Zero)
+                if (hStore != IntPtr.Zero)
                 {
-                    CryptoAPI.CertCloseStore(intPtr3, 1);
+                    CryptoAPI.CertCloseStore(hStore, CERT_CLOSE_STORE_FORCE_FLAG);
                 }
                 throw win32Error;
             }
 
-            X509Certificate2 result = new X509Certificate2(intPtr2);
-            if (intPtr != IntPtr.Zero)
+            X509Certificate2 result = new X509Certificate2(pCertContext);
+            if (hMsg != IntPtr.Zero)
             {
-                CryptoAPI.CryptMsgClose(intPtr);
+                CryptoAPI.CryptMsgClose(hMsg);
             }
             return result;
         }
@@ -733,7 +729,6 @@ namespace RaldaVia.SmartCard
                 }
                 throw new CryptoAPIException(stringBuilder.ToString());
             }
-            certificate = null;
         }
 
         public static bool VerifySignature(X509Certificate2 certificate, byte[] hash, byte[] Signature)
@@ -751,96 +746,96 @@ namespace RaldaVia.SmartCard
                 throw new ArgumentException("Параметр не может быть <null>.", "Signature");
             }
 
-            IntPtr IntPt = IntPtr.Zero;
-            if (!CryptoAPI.CryptAcquireContext(ref IntPt, null, null, PROVIDER_TYPE, CryptAcquireContextFlags.CRYPT_VERIFYCONTEXT))
+            IntPtr hProv = IntPtr.Zero;
+            if (!CryptoAPI.CryptAcquireContext(ref hProv, null, null, PROVIDER_TYPE, CryptAcquireContextFlags.CRYPT_VERIFYCONTEXT))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr intPtr = CryptoAPI.CertCreateCertificateContext(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, certificate.RawData, (uint)certificate.RawData.Length);
-            if (intPtr == IntPtr.Zero)
+            IntPtr pCertContext = CryptoAPI.CertCreateCertificateContext(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, certificate.RawData, (uint)certificate.RawData.Length);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr subjectPublicKeyInfoPointer = ((CERT_CONTEXT)Marshal.PtrToStructure(intPtr, typeof(CERT_CONTEXT))).GetCertInfo().GetSubjectPublicKeyInfoPointer();
-            IntPtr IntPt2 = IntPtr.Zero;
-            bool result = CryptoAPI.CryptImportPublicKeyInfo(IntPt, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, subjectPublicKeyInfoPointer, ref IntPt2);
+            IntPtr subjectPublicKeyInfoPointer = ((CERT_CONTEXT)Marshal.PtrToStructure(pCertContext, typeof(CERT_CONTEXT))).GetCertInfo().GetSubjectPublicKeyInfoPointer();
+            IntPtr hKey = IntPtr.Zero;
+            bool result = CryptoAPI.CryptImportPublicKeyInfo(hProv, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, subjectPublicKeyInfoPointer, ref hKey);
             Marshal.FreeHGlobal(subjectPublicKeyInfoPointer);
-            CryptoAPI.CertFreeCertificateContext(intPtr);
-            if (intPtr == IntPtr.Zero)
+            CryptoAPI.CertFreeCertificateContext(pCertContext);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt2 != IntPtr.Zero)
+                if (hKey != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyKey(IntPt2);
+                    CryptoAPI.CryptDestroyKey(hKey);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr IntPt3 = IntPtr.Zero;
-            if (!CryptoAPI.CryptCreateHash(IntPt, 32798U, IntPtr.Zero, 0U, ref IntPt3))
+            IntPtr hHash = IntPtr.Zero;
+            if (!CryptoAPI.CryptCreateHash(hProv, CALG_GR3411, IntPtr.Zero, 0U, ref hHash))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt3 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt3);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt2 != IntPtr.Zero)
+                if (hKey != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyKey(IntPt2);
+                    CryptoAPI.CryptDestroyKey(hKey);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptSetHashParam(IntPt3, HashParameterType.HP_HASHVAL, hash, 0U))
+            if (!CryptoAPI.CryptSetHashParam(hHash, HashParameterType.HP_HASHVAL, hash, 0U))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt3 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt3);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt2 != IntPtr.Zero)
+                if (hKey != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyKey(IntPt2);
+                    CryptoAPI.CryptDestroyKey(hKey);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            result = CryptoAPI.CryptVerifySignature(IntPt3, Signature, (uint)Signature.Length, IntPt2, null, 0U);
-            if (IntPt3 != IntPtr.Zero)
+            result = CryptoAPI.CryptVerifySignature(hHash, Signature, (uint)Signature.Length, hKey, null, 0U);
+            if (hHash != IntPtr.Zero)
             {
-                CryptoAPI.CryptDestroyHash(IntPt3);
+                CryptoAPI.CryptDestroyHash(hHash);
             }
-            if (IntPt2 != IntPtr.Zero)
+            if (hKey != IntPtr.Zero)
             {
-                CryptoAPI.CryptDestroyKey(IntPt2);
+                CryptoAPI.CryptDestroyKey(hKey);
             }
-            if (IntPt != IntPtr.Zero)
+            if (hProv != IntPtr.Zero)
             {
-                CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                CryptoAPI.CryptReleaseContext(hProv, 0U);
             }
             return result;
         }
@@ -860,96 +855,96 @@ namespace RaldaVia.SmartCard
                 throw new ArgumentException("Параметр не может быть <null>.", "Signature");
             }
 
-            IntPtr IntPt = IntPtr.Zero;
-            if (!CryptoAPI.CryptAcquireContext(ref IntPt, null, null, PROVIDER_TYPE, CryptAcquireContextFlags.CRYPT_VERIFYCONTEXT))
+            IntPtr hProv = IntPtr.Zero;
+            if (!CryptoAPI.CryptAcquireContext(ref hProv, null, null, PROVIDER_TYPE, CryptAcquireContextFlags.CRYPT_VERIFYCONTEXT))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr intPtr = CryptoAPI.CertCreateCertificateContext(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, certificate.RawData, (uint)certificate.RawData.Length);
-            if (intPtr == IntPtr.Zero)
+            IntPtr pCertContext = CryptoAPI.CertCreateCertificateContext(CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, certificate.RawData, (uint)certificate.RawData.Length);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr subjectPublicKeyInfoPointer = ((CERT_CONTEXT)Marshal.PtrToStructure(intPtr, typeof(CERT_CONTEXT))).GetCertInfo().GetSubjectPublicKeyInfoPointer();
-            IntPtr IntPt2 = IntPtr.Zero;
-            bool result = CryptoAPI.CryptImportPublicKeyInfo(IntPt, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, subjectPublicKeyInfoPointer, ref IntPt2);
+            IntPtr subjectPublicKeyInfoPointer = ((CERT_CONTEXT)Marshal.PtrToStructure(pCertContext, typeof(CERT_CONTEXT))).GetCertInfo().GetSubjectPublicKeyInfoPointer();
+            IntPtr hKey = IntPtr.Zero;
+            bool result = CryptoAPI.CryptImportPublicKeyInfo(hProv, CryptEncodingType.PKCS7_OR_X509_ASN_ENCODING, subjectPublicKeyInfoPointer, ref hKey);
             Marshal.FreeHGlobal(subjectPublicKeyInfoPointer);
-            CryptoAPI.CertFreeCertificateContext(intPtr);
-            if (intPtr == IntPtr.Zero)
+            CryptoAPI.CertFreeCertificateContext(pCertContext);
+            if (pCertContext == IntPtr.Zero)
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt2 != IntPtr.Zero)
+                if (hKey != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyKey(IntPt2);
+                    CryptoAPI.CryptDestroyKey(hKey);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            IntPtr IntPt3 = IntPtr.Zero;
-            if (!CryptoAPI.CryptCreateHash(IntPt, 32798U, IntPtr.Zero, 0U, ref IntPt3))
+            IntPtr hHash = IntPtr.Zero;
+            if (!CryptoAPI.CryptCreateHash(hProv, CALG_GR3411, IntPtr.Zero, 0U, ref hHash))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt3 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt3);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt2 != IntPtr.Zero)
+                if (hKey != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyKey(IntPt2);
+                    CryptoAPI.CryptDestroyKey(hKey);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            if (!CryptoAPI.CryptHashData(IntPt3, RawData, (uint)RawData.Length, 0U))
+            if (!CryptoAPI.CryptHashData(hHash, RawData, (uint)RawData.Length, 0U))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (IntPt3 != IntPtr.Zero)
+                if (hHash != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyHash(IntPt3);
+                    CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (IntPt2 != IntPtr.Zero)
+                if (hKey != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptDestroyKey(IntPt2);
+                    CryptoAPI.CryptDestroyKey(hKey);
                 }
-                if (IntPt != IntPtr.Zero)
+                if (hProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                    CryptoAPI.CryptReleaseContext(hProv, 0U);
                 }
                 throw win32Error;
             }
 
-            result = CryptoAPI.CryptVerifySignature(IntPt3, Signature, (uint)Signature.Length, IntPt2, null, 0U);
-            if (IntPt3 != IntPtr.Zero)
+            result = CryptoAPI.CryptVerifySignature(hHash, Signature, (uint)Signature.Length, hKey, null, 0U);
+            if (hHash != IntPtr.Zero)
             {
-                CryptoAPI.CryptDestroyHash(IntPt3);
+                CryptoAPI.CryptDestroyHash(hHash);
             }
-            if (IntPt2 != IntPtr.Zero)
+            if (hKey != IntPtr.Zero)
             {
-                CryptoAPI.CryptDestroyKey(IntPt2);
+                CryptoAPI.CryptDestroyKey(hKey);
             }
-            if (IntPt != IntPtr.Zero)
+            if (hProv != IntPtr.Zero)
             {
-                CryptoAPI.CryptReleaseContext(IntPt, 0U);
+                CryptoAPI.CryptReleaseContext(hProv, 0U);
             }
             return result;
         }
@@ -965,30 +960,30 @@ namespace RaldaVia.SmartCard
                 throw new ArgumentException("Параметр не может быть <null>.", "RawData");
             }
 
-            IntPtr hash = IntPtr.Zero;
+            IntPtr hCryptProv = IntPtr.Zero;
             uint dwKeySpec = 0U;
             bool fCallerFreeProvOrNCryptKey = false;
-            if (!CryptoAPI.CryptAcquireCertificatePrivateKey(certificate.Handle, CryptAcquireCertificatePrivateKeyFlags.CRYPT_ACQUIRE_COMPARE_KEY_FLAG, IntPtr.Zero, ref hash, ref dwKeySpec, ref fCallerFreeProvOrNCryptKey))
+            if (!CryptoAPI.CryptAcquireCertificatePrivateKey(certificate.Handle, CryptAcquireCertificatePrivateKeyFlags.CRYPT_ACQUIRE_COMPARE_KEY_FLAG, IntPtr.Zero, ref hCryptProv, ref dwKeySpec, ref fCallerFreeProvOrNCryptKey))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
-                if (hash != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(hash, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
 
             IntPtr hHash = IntPtr.Zero;
-            if (!CryptoAPI.CryptCreateHash(hash, 32798U, IntPtr.Zero, 0U, ref hHash))
+            if (!CryptoAPI.CryptCreateHash(hCryptProv, CALG_GR3411, IntPtr.Zero, 0U, ref hHash))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
                 if (hHash != IntPtr.Zero)
                 {
                     CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (hash != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(hash, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
@@ -1000,9 +995,9 @@ namespace RaldaVia.SmartCard
                 {
                     CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (hash != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(hash, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
@@ -1015,31 +1010,31 @@ namespace RaldaVia.SmartCard
                 {
                     CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (hash != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(hash, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
 
-            byte[] array = new byte[dwDataLen];
-            if (!CryptoAPI.CryptSignHash(hHash, dwKeySpec, null, 0U, array, ref dwDataLen))
+            byte[] signature = new byte[dwDataLen];
+            if (!CryptoAPI.CryptSignHash(hHash, dwKeySpec, null, 0U, signature, ref dwDataLen))
             {
                 CryptoAPIException win32Error = CryptoAPIException.GetLastWin32Error();
                 if (hHash != IntPtr.Zero)
                 {
                     CryptoAPI.CryptDestroyHash(hHash);
                 }
-                if (hash != IntPtr.Zero)
+                if (hCryptProv != IntPtr.Zero)
                 {
-                    CryptoAPI.CryptReleaseContext(hash, 0U);
+                    CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
                 }
                 throw win32Error;
             }
 
             CryptoAPI.CryptDestroyHash(hHash);
-            CryptoAPI.CryptReleaseContext(hash, 0U);
-            return array;
+            CryptoAPI.CryptReleaseContext(hCryptProv, 0U);
+            return signature;
         }
     }
 }
