@@ -67,7 +67,7 @@ namespace RaldaVia.SmartCard
         internal static extern IntPtr CryptMsgOpenToEncode(CryptEncodingType dwMsgEncodingType, CryptoCMSFlag dwFlags, CryptoCMSType dwMsgType, [In] ref CMSG_SIGNED_ENCODE_INFO pvMsgEncodeInfo, [MarshalAs(UnmanagedType.LPStr)] string pszInnerContentObjID, IntPtr hCryptProv);
 
         [DllImport("Crypt32.dll", EntryPoint = "CryptMsgOpenToEncode", SetLastError = true)]
-        internal static extern IntPtr CryptMsgOpenToEncode_1(CryptEncodingType dwMsgEncodingType, CryptoCMSFlag dwFlags, CryptoCMSType dwMsgType, IntPtr pvMsgEncodeInfo, [MarshalAs(UnmanagedType.LPStr)] string pszInnerContentObjID, IntPtr hCryptProv);
+        internal static extern IntPtr CryptMsgOpenToEncode(CryptEncodingType dwMsgEncodingType, CryptoCMSFlag dwFlags, CryptoCMSType dwMsgType, IntPtr pvMsgEncodeInfo, [MarshalAs(UnmanagedType.LPStr)] string pszInnerContentObjID, IntPtr hCryptProv);
 
         [DllImport("Crypt32.dll", SetLastError = true)]
         public static extern IntPtr CryptMsgOpenToDecode(CryptEncodingType dwMsgEncodingType, CryptoCMSFlag dwFlags, CryptoCMSType dwMsgType, IntPtr hCryptProv, IntPtr pRecipientInfo, IntPtr pStreamInfo);

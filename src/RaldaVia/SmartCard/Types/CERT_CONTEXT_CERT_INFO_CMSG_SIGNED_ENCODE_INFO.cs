@@ -66,9 +66,9 @@ namespace RaldaVia.SmartCard.Types
         /// A struct cannot declare its own parameterless constructor here, so the byte size arrives
         /// as the argument and is stored in cbSize. Every count and pointer starts empty.
         /// </summary>
-        internal CMSG_SIGNED_ENCODE_INFO(int dummy)
+        internal CMSG_SIGNED_ENCODE_INFO(int size)
         {
-            this.cbSize = (uint)dummy;
+            this.cbSize = (uint)size;
             this.cSigners = 0;
             this.rgSigners = IntPtr.Zero;
             this.cCertEncoded = 0;
