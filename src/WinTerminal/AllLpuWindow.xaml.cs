@@ -47,24 +47,24 @@ namespace WinTerminal
                         if (args.Result.Count() > 0)
                     {
                         Trace.WriteLine(string.Format("{0}: Ошибка получения списка ЛПУ. Исключение {1}", DateTime.Now.ToString(), args.Result[0].ErrorText));
-                        var answ = new ErrorWindow(args.Result[0] == null ? "Ошибка связи!" : args.Result[0].ErrorText, null);
-                        answ.ShowDialog();
+                        var err = new ErrorWindow(args.Result[0] == null ? "Ошибка связи!" : args.Result[0].ErrorText, null);
+                        err.ShowDialog();
                     }
                     else
                     {
                         // An empty reply is treated as "no clinics available" rather than as a
                         // fault.
                         Trace.WriteLine(string.Format("{0}: Нет доступных ЛПУ.", DateTime.Now.ToString()));
-                        var answ = new ErrorWindow("Нет доступных ЛПУ!", null);
-                        answ.ShowDialog();
+                        var err = new ErrorWindow("Нет доступных ЛПУ!", null);
+                        err.ShowDialog();
                     }                    
                 }
                 else
                 {
                     // This is a transport or service error, so there is no usable Result.
                     Trace.WriteLine(string.Format("{0}: Ошибка получения списка ЛПУ. Исключение {1}", DateTime.Now.ToString(), args.Error.Message));
-                    var answ = new ErrorWindow(args.Error.Message, null);
-                    answ.ShowDialog();
+                    var err = new ErrorWindow(args.Error.Message, null);
+                    err.ShowDialog();
                 }
             };
             // The spinner is shown before the call. The completion handler hides it first,
@@ -77,7 +77,7 @@ namespace WinTerminal
         /// <summary>
         /// Holds the one expanded branch list, so at most one clinic is open at a time.
         /// </summary>
-        private  ItemsControl SelectedSP;
+        private  ItemsControl expandedBranches;
 
         /// <summary>
         /// Обработчик нажатия на раскрытие списка филиалов
@@ -90,17 +90,17 @@ namespace WinTerminal
             // Grid that holds the tapped header. Reordering the template breaks this cast.
             if (((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1].Visibility == Visibility.Collapsed)
             {
-                if (SelectedSP != null) { SelectedSP.Visibility = Visibility.Collapsed;}
-                SelectedSP = (ItemsControl)((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1];
-                SelectedSP.Visibility = Visibility.Visible;
+                if (expandedBranches != null) { expandedBranches.Visibility = Visibility.Collapsed;}
+                expandedBranches = (ItemsControl)((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1];
+                expandedBranches.Visibility = Visibility.Visible;
                 // The branch list inherits the Grid item's DataContext, the clinic. AllSpecWindow
                 // reads SelectedLpu.
-                AppData.Current.SelectedLpu = (MsgServiceReference.PatientLpuInfo)SelectedSP.DataContext;
+                AppData.Current.SelectedLpu = (MsgServiceReference.PatientLpuInfo)expandedBranches.DataContext;
             }
             else
             {
                 ((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1].Visibility = Visibility.Collapsed;
-                SelectedSP = null;
+                expandedBranches = null;
             }
         }
 
@@ -110,8 +110,8 @@ namespace WinTerminal
             // that clinic.
             AppData.Current.SelectedBranch = (MsgServiceReference.BranchInfo) ((StackPanel)sender).DataContext;
             // Blocks until the specialities window closes.
-            var ASW = new AllSpecWindow { Layout = Layout.LPU_Complete };
-            ASW.ShowDialog();
+            var window = new AllSpecWindow { Layout = Layout.LPU_Complete };
+            window.ShowDialog();
         }
 
         private void BackButton_Click(object sender, RoutedEventArgs e)

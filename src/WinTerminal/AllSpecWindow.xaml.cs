@@ -55,12 +55,12 @@ namespace WinTerminal
                 } else
                 {
                     // A failed call has no Result to read, so the logged text comes from args.Error.
-                    var answ = args.Error != null
+                    var message = args.Error != null
                         ? string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), args.Error.ToString())
                         : string.Format("{0}: Ошибка получения специалистов. Исключение {1}", DateTime.Now.ToString(), args.Result.ErrorText);
-                    Trace.WriteLine(answ);
-                    var answer = new ErrorWindow(args.Error != null ? "Ошибка связи!" : args.Result.ErrorText, null);
-                    answer.ShowDialog();
+                    Trace.WriteLine(message);
+                    var err = new ErrorWindow(args.Error != null ? "Ошибка связи!" : args.Result.ErrorText, null);
+                    err.ShowDialog();
                 }
             };
 

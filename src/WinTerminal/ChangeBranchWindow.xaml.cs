@@ -50,7 +50,7 @@ namespace WinTerminal
         /// <summary>
         /// The currently expanded branch list. Only one clinic is open at a time.
         /// </summary>
-        private ItemsControl SelectedSP;
+        private ItemsControl expandedBranches;
         #endregion
 
         #region Public Properties
@@ -125,9 +125,9 @@ namespace WinTerminal
             // The expandable branch list must stay the last child of the item's Grid.
             if (((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1].Visibility == Visibility.Collapsed)
             {
-                if (SelectedSP != null) { SelectedSP.Visibility = Visibility.Collapsed; }
-                SelectedSP = (ItemsControl)((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1];
-                SelectedSP.Visibility = Visibility.Visible;
+                if (expandedBranches != null) { expandedBranches.Visibility = Visibility.Collapsed; }
+                expandedBranches = (ItemsControl)((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1];
+                expandedBranches.Visibility = Visibility.Visible;
                 // The header shares the Grid item's DataContext, the PatientLpuInfo.
                 this.lpu = (MsgServiceReference.PatientLpuInfo)((StackPanel)sender).DataContext;
             }
@@ -135,7 +135,7 @@ namespace WinTerminal
             {
                 ((Grid)((StackPanel)sender).Parent).Children[((Grid)((StackPanel)sender).Parent).Children.Count - 1].
                     Visibility = Visibility.Collapsed;
-                SelectedSP = null;
+                expandedBranches = null;
                 this.lpu = null;
             }
         }

@@ -81,7 +81,7 @@ namespace WinTerminal
             Close();
         }
 
-        private void СW_Loaded(object sender, RoutedEventArgs e)
+        private void CW_Loaded(object sender, RoutedEventArgs e)
         {
             Activate();
         }

@@ -67,8 +67,8 @@ namespace WinTerminal
                 {
                     // The inactivity counter is reset before the reader is opened.
                     AppData.Current.ResetInactiveWindowTimerCounter();
-                    _hbr = new HoneywellBarcodeReader(port, 9600, 5000);
-                    _hbr.BarcodeReceived += (x, y) =>
+                    _barcodeReader = new HoneywellBarcodeReader(port, 9600, 5000);
+                    _barcodeReader.BarcodeReceived += (x, y) =>
                     {
                         try
                         {                            
@@ -78,8 +78,8 @@ namespace WinTerminal
                             // only the first 130 are decomposed.
                             if (y.Barcode.Length > 135)// Старый ШК
                             {
-                                string bybvelsOldBarcode = Encoding.Default.GetString(y.Barcode);
-                                GetCode(bybvelsOldBarcode, true);                                
+                                string oldBarcode = Encoding.Default.GetString(y.Barcode);
+                                GetCode(oldBarcode, true);                                
                             }
                             else if (y.Barcode.Length < 130)// новый ШК не короче 130 символов
                             {
@@ -109,7 +109,7 @@ namespace WinTerminal
                                 "Ошибка сканера", MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                     };
-                    _hbr.Start();
+                    _barcodeReader.Start();
                 }
                 catch (Exception ex)
                 {
@@ -538,9 +538,9 @@ namespace WinTerminal
         static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             Exception ex = (Exception)e.ExceptionObject;
-            string _logFileName = "unhandle.log";
+            string logFileName = "unhandle.log";
             // appending the exceptions                           
-            using (StreamWriter w = new StreamWriter(_logFileName, true))
+            using (StreamWriter w = new StreamWriter(logFileName, true))
             {
                 // writting the stack trace exception                                
                 w.WriteLine("Exception stack trace: {0}", (ex == null ? "<NULL>" : ex.StackTrace));

@@ -16,7 +16,7 @@ namespace WinTerminal
         /// <summary>
         /// Reader for the policy barcode that starts each patient record lookup.
         /// </summary>
-        private Pc.Shared.Barcode.Rs232.HoneywellBarcodeReader _hbr;
+        private Pc.Shared.Barcode.Rs232.HoneywellBarcodeReader _barcodeReader;
 
         public delegate void BarCodeErrorDelegate();
 

@@ -11,10 +11,10 @@ namespace WinTerminal
         /// Shows the given text as a success message. Closing this window always leads on to the
         /// follow-up prompt.
         /// </summary>
-        public SucsessWindow(string errorText)
+        public SucsessWindow(string text)
         {
             InitializeComponent();
-            errText.Text = errorText;
+            errText.Text = text;
         }
 
         private void applyBtn_Click(object sender, RoutedEventArgs e)

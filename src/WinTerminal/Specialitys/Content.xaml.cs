@@ -9,8 +9,6 @@ namespace WinTerminal.Specialitys
     /// </summary>
     public partial class Content : UserControl
     {
-        private RecordInfo ticket;
-
         public Content()
         {
             this.InitializeComponent();
@@ -23,7 +21,7 @@ namespace WinTerminal.Specialitys
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            if ((Speciality)((Button)sender).Tag != null)
+            if (((Button)sender).Tag != null)
             {
                 AppData.Current.PrintTalon((Speciality)((Button)sender).Tag, false);
                
