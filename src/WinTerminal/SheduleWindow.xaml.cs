@@ -208,7 +208,7 @@ namespace WinTerminal
             {
                 if (((Day)((Border)sender).DataContext).TicketFullCount != "")
                 {
-                    LoginPad.Visibility = System.Windows.Visibility.Hidden;
+                    LoginPad.Visibility = Visibility.Hidden;
                     scrool.IsEnabled = true;
                     TicketsWindow ticks = new TicketsWindow(((Day)((Border)sender).DataContext), 800, 800, _funcBy);
                     var res = ticks.ShowDialog();
@@ -245,8 +245,8 @@ namespace WinTerminal
                     if (((Day)((Border)sender).DataContext).TicketFullCount != "")
                     {
                         this.policy.Clear();
-                        this.no_policy.Visibility = System.Windows.Visibility.Hidden;
-                        LoginPad.Visibility = System.Windows.Visibility.Visible;
+                        this.no_policy.Visibility = Visibility.Hidden;
+                        LoginPad.Visibility = Visibility.Visible;
                         // Region 1 asks for series and number; every other region asks for the
                         // number only.
                         if (AppData.Current.Region == 1)
@@ -395,7 +395,7 @@ namespace WinTerminal
 
         private void NextButton_Click(object sender, RoutedEventArgs e)
         {
-            this.loader.Visibility = System.Windows.Visibility.Visible;
+            this.loader.Visibility = Visibility.Visible;
             MsgClient client = new MsgClient();
             client.LoginCompleted += new EventHandler<LoginCompletedEventArgs>(client_LoginCompleted);
             // The final argument is 1 for a typed number; the card path passes 2.
@@ -405,7 +405,7 @@ namespace WinTerminal
         private void client_LoginCompleted(object sender, LoginCompletedEventArgs e)
         {
             this.no_policy.Visibility = Visibility.Hidden;
-            this.loader.Visibility = System.Windows.Visibility.Hidden;
+            this.loader.Visibility = Visibility.Hidden;
 
             if (e.Error != null)
             {
@@ -482,7 +482,7 @@ namespace WinTerminal
                     // Error code 99 shows the inline "not found" hint under the pad instead of a
                     // dialog.
                     if (e.Result[0].ErrorCode == 99)
-                        this.no_policy.Visibility = System.Windows.Visibility.Visible;
+                        this.no_policy.Visibility = Visibility.Visible;
                     else
                     {
                         Trace.WriteLine(string.Format("{0}: Ошибка логина. Исключение {1}", DateTime.Now.ToString(), e.Result[0].ErrorText));
@@ -615,7 +615,7 @@ namespace WinTerminal
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            LoginPad.Visibility = System.Windows.Visibility.Hidden;
+            LoginPad.Visibility = Visibility.Hidden;
             this.scrool.IsEnabled = true;
         }
 
@@ -703,7 +703,7 @@ namespace WinTerminal
 
                                     try
                                     {
-                                        this.loader.Visibility = System.Windows.Visibility.Visible;
+                                        this.loader.Visibility = Visibility.Visible;
                                         MsgClient client = new MsgClient();
                                         client.LoginCompleted += new EventHandler<LoginCompletedEventArgs>(client_LoginCompleted);
                                         // The final argument 2 marks this login as coming from the
@@ -712,9 +712,9 @@ namespace WinTerminal
                                     }
                                     catch (Exception ex)
                                     {
-                                        System.Diagnostics.Trace.WriteLine(string.Format("{0}: Ошибка несоответствия версии ИИС либо отсутствует параметр кода ЛПУ. Исключение {1}", DateTime.Now.ToString(), ex.ToString()));
+                                        Trace.WriteLine(string.Format("{0}: Ошибка несоответствия версии ИИС либо отсутствует параметр кода ЛПУ. Исключение {1}", DateTime.Now.ToString(), ex.ToString()));
                                         // Ошибка несоответствия версии ИИС либо отсутствует параметр кода ЛПУ
-                                        this.loader.Visibility = System.Windows.Visibility.Hidden;
+                                        this.loader.Visibility = Visibility.Hidden;
                                         var ew = new ErrorWindow("Нет связи с сервером");
                                         ew.ShowDialog();
                                     }

@@ -32,7 +32,7 @@ namespace WinTerminal
         
 		private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-		    if(((Speciality) (sender as ListBox).SelectedItem) != null)
+		    if((sender as ListBox).SelectedItem != null)
 		    {
 		        // Semi-transparent overlay dims this window while the schedule dialog is open; it
 		        // is removed after the dialog returns, whether or not a booking was made.
